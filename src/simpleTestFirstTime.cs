@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class simpleTestFirstTime : MonoBehaviour
+{
+	public bool bFirstTime;
+
+	public static bool _bSoundOn;
+	public static bool _bMusicOn;
+
+	void Awake ()
+	{
+		// Kept across scenes so the static sound and music flags are set once.
+		DontDestroyOnLoad (transform.gameObject);
+		bFirstTime = true;
+
+		// Any missing key or a stored 0 means off.
+		if (!PlayerPrefs.HasKey ("TOGGLESOUND") || PlayerPrefs.GetInt ("TOGGLESOUND") == 0)
+		{
+			_bSoundOn = false;
+		}
+		else
+		{
+			_bSoundOn = true;
+		}
+
+		if (!PlayerPrefs.HasKey ("TOGGLEMUSIC") || PlayerPrefs.GetInt ("TOGGLEMUSIC") == 0)
+		{
+			_bMusicOn = false;
+		}
+		else
+		{
+			_bMusicOn = true;
+		}
+	}
+
+}
