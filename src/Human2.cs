@@ -969,31 +969,31 @@ public class Human2 : MonoBehaviour
         // Maps world x to a fluid grid column: the fraction of the way across the limit box times
         // NX, rounded up, plus 2. For example, with NX 64 and a position halfway across, 32 + 2 =
         // 34.
-        ifl = Mathf.CeilToInt((float)fluid.NX * (gameObject.transform.position.x 
+        ifl = Mathf.CeilToInt((float)fluid.GridWidth * (gameObject.transform.position.x 
             - tLimitDownLeft.position.x)
             / ((tLimitUpRight.position.x - tLimitDownLeft.position.x))) + 2;
         // Nudges the column by up to two cells. Below NX/2 it adds, above NX/2 it subtracts. The
         // inner test after subtracting compares against NX/4, so any column above NX/2 also loses
         // the second cell.
-        if( ifl < fluid.NX / 2 )
+        if( ifl < fluid.GridWidth / 2 )
         {
             ifl += 1;
-            if( ifl < fluid.NX / 4 )
+            if( ifl < fluid.GridWidth / 4 )
             {
                 ifl += 1;
             }
         }
-        else if( ifl > fluid.NX / 2 )
+        else if( ifl > fluid.GridWidth / 2 )
         {
             ifl -= 1;
-            if (ifl > fluid.NX / 4)
+            if (ifl > fluid.GridWidth / 4)
             {
                 ifl -= 1;
             }
         }
 
         // Same mapping for the row, with an offset of +4 instead of +2.
-        jfl = Mathf.CeilToInt((float)fluid.NY * (gameObject.transform.position.y 
+        jfl = Mathf.CeilToInt((float)fluid.GridHeight * (gameObject.transform.position.y 
             - tLimitDownLeft.position.y)
             / ((tLimitUpRight.position.y - tLimitDownLeft.position.y))) + 4;
 
@@ -1001,10 +1001,10 @@ public class Human2 : MonoBehaviour
 
         // Reads density only inside NX x NY. The row stride is NX + 2, which matches a grid stored
         // with one border cell on each side.
-        if( ifl >= 0 && ifl < fluid.NX 
-            && jfl >= 0 && jfl < fluid.NY )
+        if( ifl >= 0 && ifl < fluid.GridWidth 
+            && jfl >= 0 && jfl < fluid.GridHeight )
         {
-            int n = (ifl) + (fluid.NX + 2) * (jfl);
+            int n = (ifl) + (fluid.GridWidth + 2) * (jfl);
             witnessClra = fluid._dens[n];
         }
         else

@@ -14,7 +14,7 @@ public class energySource : MonoBehaviour
 		
 		// Both named objects must exist in the scene, otherwise .transform throws.
 		tLimitShipDownLeft = GameObject.Find("LimitDownLeftShip").transform;
-		tLimitShipUpRight = GameObject.Find("LimitTopRightShip").transform;
+		tLimitShipUpRight = GameObject.Find("LimitUpRightShip").transform;
 		
 		
     }

@@ -18,6 +18,7 @@ public class engine : MonoBehaviour
 		Pausing,
 		UnPause,
 		Playing,
+		PlayerLoosingPh01,
 		waitDebriefStart,
 		HUDDebriefStartReadyToShow,
 		HUDDebriefStartWaitUntilShown,
@@ -1729,7 +1730,7 @@ public class engine : MonoBehaviour
 		hudPause.FragHit();
 		yield return new WaitForSeconds(0.8f);
 		audioHit.PlayScheduled(0.0);
-		yield return StartCoroutine(loadInGameScene("RenmeTia_Menu_2.0"));
+		yield return StartCoroutine(loadInGameScene("JMcFloyd_Menu_2.0"));
 	}
 
 	private IEnumerator loadInGameScene(string scene)

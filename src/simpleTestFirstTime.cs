@@ -14,7 +14,7 @@ public class simpleTestFirstTime : MonoBehaviour
 		bFirstTime = true;
 
 		// Any missing key or a stored 0 means off.
-		if (!PlayerPrefs.HasKey ("TOGGLESOUND") || PlayerPrefs.GetInt ("TOGGLESOUND") == 0)
+		if (!PlayerPrefs.HasKey ("SF_SOUND") || PlayerPrefs.GetInt ("SF_SOUND") == 0)
 		{
 			_bSoundOn = false;
 		}
@@ -23,7 +23,7 @@ public class simpleTestFirstTime : MonoBehaviour
 			_bSoundOn = true;
 		}
 
-		if (!PlayerPrefs.HasKey ("TOGGLEMUSIC") || PlayerPrefs.GetInt ("TOGGLEMUSIC") == 0)
+		if (!PlayerPrefs.HasKey ("SF_MUSIC") || PlayerPrefs.GetInt ("SF_MUSIC") == 0)
 		{
 			_bMusicOn = false;
 		}
