@@ -7,6 +7,7 @@ using UnityEngine;
 public static class Build
 {
     static Sprite blank;
+    static UnityEngine.Audio.AudioMixerGroup mixerGroup;
 
     // A new active object under parent, with the given components.
     public static GameObject Obj(string name, Transform parent = null, params Type[] components)
@@ -27,22 +28,31 @@ public static class Build
         return script;
     }
 
-    // One blank 4x4 sprite shared by every placeholder picture.
-    public static Sprite BlankSprite()
+    // A blank 4x4 placeholder picture; with a name, a new one of that name (so `show` tells them apart).
+    public static Sprite BlankSprite(string name = null)
     {
-        if (blank == null)
-        {
-            Texture2D tex = new Texture2D(4, 4);
-            blank = Sprite.Create(tex, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f), 100f);
-            blank.name = "blank";
-        }
-        return blank;
+        if (name == null && blank != null)
+            return blank;
+        Sprite s = new Sprite(new Texture2D(4, 4), new Rect(0, 0, 4, 4), 100f) { name = name ?? "blank" };
+        if (name == null)
+            blank = s;
+        return s;
+    }
+
+    // An audio source whose mixer group's mixer holds the volumes the scripts set.
+    public static AudioSource Audio(GameObject go)
+    {
+        if (mixerGroup == null)
+            mixerGroup = new UnityEngine.Audio.AudioMixerGroup { audioMixer = new UnityEngine.Audio.AudioMixer() };
+        AudioSource a = go.AddComponent<AudioSource>();
+        a.outputAudioMixerGroup = mixerGroup;
+        return a;
     }
 
     // Fills each public field still unset: a GameObject or engine component with a new child named
-    // after the field, a sprite with the blank one, a material with a new one; arrays that have a
-    // length get their empty slots filled the same way (name + index). Game scripts are left to the
-    // scene, which sets them itself.
+    // after the field (an audio source with the shared mixer group), a sprite with a blank one of that
+    // name, a material with a new one; arrays that have a length get their empty slots filled the same
+    // way (name + index). Game scripts are left to the scene, which sets them itself.
     public static T Fill<T>(T script) where T : Component
     {
         foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
@@ -75,9 +85,11 @@ public static class Build
     static object Make(Type type, string name, Transform parent)
     {
         if (type == typeof(Sprite))
-            return BlankSprite();
+            return BlankSprite(name);
+        if (type == typeof(AudioSource))
+            return Audio(Obj(name, parent));
         if (type == typeof(Material))
-            return new Material((Shader)null);
+            return new Material();
         if (type == typeof(GameObject))
             return Obj(name, parent);
         if (type == typeof(Transform))

@@ -647,6 +647,7 @@ public class engineDebrief : MonoBehaviour {
 						go.transform.SetParent(tObjectFloating.parent.parent,true);
 					}
 					
+					go.GetComponent<buoyJauge>().tTop=tObjectFloating;
 					go.GetComponent<buoyJauge>().tPreviousBuoy=tPreviousBuoy;
 					
 					// After an animal, the next buoy links to the liquid top instead of to the
@@ -1091,7 +1092,7 @@ public class engineDebrief : MonoBehaviour {
 	
 
 	
-	public static void btMainMenu(){
+	public void btMainMenu(){
 		
 		
 		_fsm=DEBRIEF_FSM.GOTOMAINMENU;
@@ -1117,8 +1118,8 @@ public class engineDebrief : MonoBehaviour {
 		_fsm=DEBRIEF_FSM.GOTOMAINMENU;
 		
 		if(bMedal1){
-			// Unlocks the level two ahead, capped at 29.
-			PlayerPrefs.SetInt("btLevel" + Mathf.Min(29,(currentLevel+2)).ToString (),1);
+			// Unlocks the next level (btLevel keys count from 1), capped at the last, 30.
+			PlayerPrefs.SetInt("btLevel" + Mathf.Min(30,(currentLevel+2)).ToString (),1);
 		}
 		
 		SceneManager.LoadScene("JMcFloyd_Menu_2.0");
@@ -1154,7 +1155,7 @@ public class engineDebrief : MonoBehaviour {
 		if(bAvoidRepeat){return;}
 
 		if(bMedal1){
-			PlayerPrefs.SetInt("btLevel" + Mathf.Min(29,(currentLevel+2)).ToString (),1);
+			PlayerPrefs.SetInt("btLevel" + Mathf.Min(30,(currentLevel+2)).ToString (),1);
 		}
 		
 		

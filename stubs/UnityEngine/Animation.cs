@@ -1,4 +1,6 @@
 // Stand-in for the game engine's animation types: a plain replacement written for these scripts, not the engine.
+// Every clip lasts 1 s: a state's normalizedTime grows by deltaTime each frame; a trigger enters the state
+// named like it without "Trigger".
 using System;
 using System.Collections.Generic;
 
@@ -19,6 +21,10 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
+        static readonly Dictionary<int, string> names = new Dictionary<int, string>();
+        int state;
+        float time;
+
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public static int StringToHash(string name)
@@ -27,14 +33,31 @@ namespace UnityEngine
             {
                 int h = (int)2166136261;
                 foreach (char c in name) h = (h ^ c) * 16777619;
+                names[h] = name;
                 return h;
             }
         }
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { speed = 1f };
-        public void Play(int stateNameHash, int layer, float normalizedTime) { }
-        public void SetTrigger(int id) { }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
+            new AnimatorStateInfo { hash = state, normalizedTime = time, speed = 1f };
+
+        public void Play(int stateNameHash, int layer, float normalizedTime)
+        {
+            state = stateNameHash;
+            time = normalizedTime;
+        }
+
+        public void SetTrigger(int id)
+        {
+            if (!names.TryGetValue(id, out string name) || !name.StartsWith("Trigger")) return;
+            state = StringToHash(name.Substring("Trigger".Length));
+            time = 0f;
+        }
+
+        // A trigger is taken at once, so none is left waiting.
         public void ResetTrigger(int id) { }
+
+        internal override void EngineUpdate() => time += Time.deltaTime;
     }
 
     public class ParticleSystem : Component

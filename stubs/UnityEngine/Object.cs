@@ -5,14 +5,15 @@
 //   behaviour of an active GameObject, enabled or not, like the engine's collision messages; it returns
 //   whether some behaviour had the method. A message returning IEnumerator is started as a coroutine.
 // - Component has internal virtual hooks a part may override: EngineAwake (first activation),
-//   EngineEnable / EngineDisable (Behaviour only), EngineUpdate (each frame after Update, on enabled
-//   components of active objects) and EngineDestroy.
+//   EngineEnable / EngineDisable (Behaviour only), EngineUpdate (each frame after Update and the coroutines,
+//   on the enabled components of active objects, scripts excepted) and EngineDestroy.
 // - Instantiate copies every instance field of each component (arrays and List<T> are copied, references to
 //   objects of the cloned tree point at the clones); a field marked [System.NonSerialized] is not copied and
 //   keeps its initial value, which suits per-instance state such as contact lists.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq.Expressions;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
@@ -37,7 +38,7 @@ namespace UnityEngine
         internal static bool IsNull(Object o) => o is null || o.destroyed;
 
         public static implicit operator bool(Object exists) => !IsNull(exists);
-        public static bool operator ==(Object x, Object y) => IsNull(x) && IsNull(y) || ReferenceEquals(x, y);
+        public static bool operator ==(Object x, Object y) => (IsNull(x) && IsNull(y)) || ReferenceEquals(x, y);
         public static bool operator !=(Object x, Object y) => !(x == y);
         public override bool Equals(object other) => other is Object o ? this == o : other is null && destroyed;
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
@@ -100,9 +101,14 @@ namespace UnityEngine
         {
             get
             {
-                for (Transform t = transform; t is not null; t = t.parentT)
-                    if (!t.gameObject.activeField || t.gameObject.destroyed) return false;
-                return !transform.root.gameObject.asset;
+                Transform t = transform;
+                while (true)
+                {
+                    GameObject g = t.gameObject;
+                    if (!g.activeField || g.destroyed) return false;
+                    if (t.parentT is null) return !g.asset;
+                    t = t.parentT;
+                }
             }
         }
 
@@ -265,18 +271,14 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
-            MethodInfo m = Messages.Find(GetType(), methodName);
-            if (m is null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
+            Handler h = Messages.Find(GetType(), methodName);
+            if (h is null || !typeof(IEnumerator).IsAssignableFrom(h.method.ReturnType))
             {
                 Console.WriteLine("Coroutine '" + methodName + "' couldn't be started!");
                 return null;
             }
             IEnumerator routine;
-            try
-            {
-                routine = (IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null,
-                    m.GetParameters().Length == 0 ? null : new[] { value }, null);
-            }
+            try { routine = (IEnumerator)h.call(this, value); }
             catch (Exception ex) { Console.WriteLine(ex.ToString()); return null; }
             return Coroutine.Start(this, routine, methodName);
         }
@@ -464,38 +466,71 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class ExecuteInEditMode : Attribute { }
 
-    // Finds a script's message methods by name (public or private, instance, no or one parameter), cached per type.
+    // A script's message method (public or private, instance, no or one parameter), found by name and cached per
+    // type, called through a compiled delegate.
+    internal sealed class Handler
+    {
+        internal MethodInfo method;
+        internal Type parameter;
+        internal Func<MonoBehaviour, object, object> call;
+    }
+
     internal static class Messages
     {
-        static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<string, Dictionary<Type, Handler>> tables = new Dictionary<string, Dictionary<Type, Handler>>();
 
-        internal static MethodInfo Find(Type type, string name)
+        internal static Dictionary<Type, Handler> Table(string name)
         {
-            if (cache.TryGetValue((type, name), out MethodInfo found)) return found;
+            if (!tables.TryGetValue(name, out var table)) tables[name] = table = new Dictionary<Type, Handler>();
+            return table;
+        }
+
+        internal static Handler Find(Type type, string name) => Find(Table(name), type, name);
+
+        internal static Handler Find(Dictionary<Type, Handler> table, Type type, string name)
+        {
+            if (table.TryGetValue(type, out Handler found)) return found;
             for (Type t = type; t is not null && t != typeof(MonoBehaviour) && found is null; t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition) { found = m; break; }
-            cache[(type, name)] = found;
+                {
+                    ParameterInfo[] ps = m.GetParameters();
+                    if (m.Name != name || ps.Length > 1 || m.IsGenericMethodDefinition) continue;
+                    found = new Handler { method = m, parameter = ps.Length == 1 ? ps[0].ParameterType : null, call = Compile(m, ps) };
+                    break;
+                }
+            table[type] = found;
             return found;
         }
 
-        internal static bool Has(MonoBehaviour b, string name) => Find(b.GetType(), name) is not null;
+        static Func<MonoBehaviour, object, object> Compile(MethodInfo m, ParameterInfo[] ps)
+        {
+            var self = Expression.Parameter(typeof(MonoBehaviour));
+            var arg = Expression.Parameter(typeof(object));
+            Expression call = Expression.Call(Expression.Convert(self, m.DeclaringType), m,
+                ps.Length == 1 ? new Expression[] { Expression.Convert(arg, ps[0].ParameterType) } : new Expression[0]);
+            Expression body = m.ReturnType == typeof(void)
+                ? Expression.Block(call, Expression.Constant(null))
+                : Expression.Convert(call, typeof(object));
+            return Expression.Lambda<Func<MonoBehaviour, object, object>>(body, self, arg).Compile();
+        }
 
         internal static bool Call(MonoBehaviour b, string name, object arg = null)
         {
-            MethodInfo m = Find(b.GetType(), name);
-            if (m is null) return false;
+            Handler h = Find(b.GetType(), name);
+            if (h is null) return false;
+            Invoke(b, h, arg);
+            return true;
+        }
+
+        internal static void Invoke(MonoBehaviour b, Handler h, object arg)
+        {
+            if (h.parameter is not null && arg is not null && !h.parameter.IsInstanceOfType(arg)) arg = null;
+            if (h.parameter is not null && arg is null && h.parameter.IsValueType) arg = Activator.CreateInstance(h.parameter);
             try
             {
-                ParameterInfo[] ps = m.GetParameters();
-                object[] args = null;
-                if (ps.Length == 1)
-                    args = new[] { arg is null || ps[0].ParameterType.IsInstanceOfType(arg) ? arg : null };
-                object r = m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, args, null);
-                if (r is IEnumerator e) b.StartCoroutine(e);
+                if (h.call(b, arg) is IEnumerator e) b.StartCoroutine(e);
             }
             catch (Exception ex) { Console.WriteLine(ex.ToString()); }
-            return true;
         }
     }
 

@@ -13,6 +13,7 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
+        // The active, enabled camera tagged MainCamera.
         public static Camera main
         {
             get
@@ -26,14 +27,38 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 position) => Vector3.zero;
+        // The camera's pixel rectangle on the screen.
+        Rect Pixels => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);
+
+        // The world the camera sees (orthographic): 2 x orthographicSize high, centred on the camera.
+        internal Rect View
+        {
+            get
+            {
+                Rect p = Pixels;
+                float h = orthographicSize, w = p.height > 0f ? h * p.width / p.height : 0f;
+                Vector3 c = transform.position;
+                return new Rect(c.x - w, c.y - h, 2f * w, 2f * h);
+            }
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Rect v = View, p = Pixels;
+            return new Vector3(p.x + (position.x - v.x) / v.width * p.width, p.y + (position.y - v.y) / v.height * p.height,
+                position.z - transform.position.z);
+        }
     }
 
+    // Keeps the values set, by property id (Shader.PropertyToID of the name).
     public class Material : Object
     {
-        public void SetFloat(string name, float value) { }
-        public void SetFloat(int nameID, float value) { }
-        public void SetColor(string name, Color value) { }
+        internal readonly Dictionary<int, float> floats = new Dictionary<int, float>();
+        internal readonly Dictionary<int, Color> colors = new Dictionary<int, Color>();
+
+        public void SetFloat(string name, float value) => floats[Shader.PropertyToID(name)] = value;
+        public void SetFloat(int nameID, float value) => floats[nameID] = value;
+        public void SetColor(string name, Color value) => colors[Shader.PropertyToID(name)] = value;
     }
 
     public class Shader : Object
@@ -43,10 +68,33 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
+        Material mat;
+
         public bool enabled { get; set; } = true;
-        public bool isVisible => true;
-        public Material sharedMaterial { get; set; }
-        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        public Material sharedMaterial { get => mat ??= new Material(); set => mat = value; }
+
+        // Whether its bounds meet the main camera's view.
+        public bool isVisible
+        {
+            get
+            {
+                Camera cam = Camera.main;
+                if (!enabled || cam == null) return false;
+                Bounds b = bounds;
+                Rect v = cam.View;
+                return b.max.x >= v.xMin && b.min.x <= v.xMax && b.max.y >= v.yMin && b.min.y <= v.yMax;
+            }
+        }
+
+        // A sprite's size (at its pixels per unit) scaled by the transform, centred on the transform.
+        public Bounds bounds
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale, size = this is SpriteRenderer r && r.sprite != null ? r.sprite.bounds.size : Vector3.zero;
+                return new Bounds(transform.position, new Vector3(Math.Abs(s.x) * size.x, Math.Abs(s.y) * size.y, 0f));
+            }
+        }
     }
 
     public class SpriteRenderer : Renderer

@@ -3,7 +3,8 @@
 // Host API. The host registers one builder per scene with SceneManager.Register(name, build) (the first one
 // registered is the start scene), optionally sets PlayerPrefs.FilePath (loads that file; every set writes it),
 // Application.systemLanguage and Screen.width/height, then calls Runtime.Start(firstScene = null), which builds
-// the scene (printing "scene NAME"; the objects the builder creates get Awake/OnEnable after it returns).
+// the scene (printing "scene NAME"; the objects the builder creates get Awake/OnEnable after it returns, Start
+// before their first Update); called again between frames, Runtime.Start(name) loads that scene at once.
 // Runtime.RunFrame() plays one frame of 1/60 s and Runtime.RunSeconds(s) as many frames as fit in s; both do
 // nothing once Application.HasQuit is set (Application.Quit prints "quit"). Input comes from Input.SetPointer(down,
 // position) (mouse button 0 and one finger), Input.SetFingers(n) and Input.PressKey(key) (pressed and released in
@@ -74,13 +75,7 @@ namespace UnityEngine
             RunStarts();
             Broadcast("Update");
             Coroutine.Tick(false);
-            foreach (GameObject go in objects.ToArray())
-            {
-                if (go.destroyed || !go.activeInHierarchy) continue;
-                foreach (Component c in go.components.ToArray())
-                    if (c.awoken && !c.destroyed && (c is not Behaviour b || b.live))
-                        Guard(c.EngineUpdate);
-            }
+            EngineUpdates();
             Broadcast("LateUpdate");
             guiLabels.Clear();
             Broadcast("OnGUI");
@@ -136,28 +131,60 @@ namespace UnityEngine
             try { a(); } catch (Exception ex) { Console.WriteLine(ex.ToString()); }
         }
 
+        // Objects and components are only added during a frame (destruction waits for its end), so an index loop
+        // over the counts at the start visits exactly what existed then.
         static void Broadcast(string message)
         {
-            foreach (GameObject go in objects.ToArray())
+            Dictionary<Type, Handler> table = Messages.Table(message);
+            int n = objects.Count;
+            for (int i = 0; i < n; i++)
             {
+                GameObject go = objects[i];
                 if (go.destroyed || !go.activeInHierarchy) continue;
-                foreach (Component c in go.components.ToArray())
-                    if (c is MonoBehaviour mb && mb.live && mb.started && !mb.destroyed && Messages.Has(mb, message))
-                        Messages.Call(mb, message);
+                List<Component> cs = go.components;
+                int m = cs.Count;
+                for (int j = 0; j < m && j < cs.Count; j++)
+                    if (cs[j] is MonoBehaviour mb && mb.live && mb.started && !mb.destroyed)
+                    {
+                        Handler h = Messages.Find(table, mb.GetType(), message);
+                        if (h is not null) Messages.Invoke(mb, h, null);
+                    }
             }
         }
 
         static void RunStarts()
         {
-            foreach (GameObject go in objects.ToArray())
+            int n = objects.Count;
+            for (int i = 0; i < n; i++)
             {
+                GameObject go = objects[i];
                 if (go.destroyed || !go.activeInHierarchy) continue;
-                foreach (Component c in go.components.ToArray())
-                    if (c is MonoBehaviour mb && mb.live && !mb.started && !mb.destroyed)
+                List<Component> cs = go.components;
+                int m = cs.Count;
+                for (int j = 0; j < m && j < cs.Count; j++)
+                    if (cs[j] is MonoBehaviour mb && mb.live && !mb.started && !mb.destroyed)
                     {
                         mb.started = true;
                         Messages.Call(mb, "Start");
                     }
+            }
+        }
+
+        static void EngineUpdates()
+        {
+            int n = objects.Count;
+            for (int i = 0; i < n; i++)
+            {
+                GameObject go = objects[i];
+                if (go.destroyed || !go.activeInHierarchy) continue;
+                List<Component> cs = go.components;
+                int m = cs.Count;
+                for (int j = 0; j < m && j < cs.Count; j++)
+                {
+                    Component c = cs[j];
+                    if (c.awoken && !c.destroyed && c is not MonoBehaviour && (c is not Behaviour b || b.live))
+                        Guard(c.EngineUpdate);
+                }
             }
         }
 

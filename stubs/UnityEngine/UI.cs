@@ -17,7 +17,8 @@ namespace UnityEngine.UI
     {
         public virtual Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
-        public Material material { get; set; }
+        Material mat;
+        public Material material { get => mat ??= new Material(); set => mat = value; }
     }
 
     public class Image : Graphic
@@ -74,7 +75,21 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) { }
+        // The active, enabled raycast-target Images whose screen rectangle (their RectTransform's rect, scaled,
+        // around its position, which for UI is in screen pixels) holds the point.
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            foreach (GameObject go in Runtime.AllObjects(true))
+            {
+                UnityEngine.UI.Image img = go.GetComponent<UnityEngine.UI.Image>();
+                if (img == null || !img.enabled || !img.raycastTarget || go.transform is not RectTransform rt) continue;
+                Rect r = rt.rect;
+                Vector3 s = rt.lossyScale, p = rt.position;
+                if (new Rect(p.x + r.x * s.x, p.y + r.y * s.y, r.width * s.x, r.height * s.y).Contains(eventData.position))
+                    raycastResults.Add(new RaycastResult { gameObject = go });
+            }
+        }
     }
 }
 

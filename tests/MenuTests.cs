@@ -1,0 +1,126 @@
+using System.IO;
+using Xunit;
+
+// Issue 6: splash screen and main menu, played through the example's commands.
+public class MenuTests
+{
+	static int Count(string text, string part) => text.Split(part).Length - 1;
+
+	[Fact]
+	public void SplashFadesInThenOutToTheMenu()
+	{
+		Play.Start();
+		string half = Play.Do("wait 1", "show");
+		Assert.Contains("Fade Image RGBA(1.000, 1.000, 1.000, 0.500)", half);
+		Assert.Contains("txtLoading Text \"\" RGBA(1.000, 1.000, 1.000, 0.000)", half);
+		string late = Play.Do("wait 2.5", "show");
+		Assert.Contains("Fade Image RGBA(1.000, 1.000, 1.000, 0.267)", late);
+		Assert.Contains("txtLoading Text \"\" RGBA(1.000, 1.000, 1.000, 0.733)", late);
+		Assert.Contains("scene JMcFloyd_Menu_2.0", Play.Do("wait 1"));
+	}
+
+	[Fact]
+	public void SoundAndMusicFlagsComeFromTheSettingsKeys()
+	{
+		string prefs = Path.GetTempFileName();
+		Play.Start("--prefs", prefs);
+		Play.Do("pref SF_SOUND 1", "pref SF_MUSIC 0");
+		Play.Start("--prefs", prefs);
+		string flags = Play.Do("get simpleTestFirstTime._bSoundOn", "get simpleTestFirstTime._bMusicOn");
+		File.Delete(prefs);
+		Assert.Equal("simpleTestFirstTime._bSoundOn = True\nsimpleTestFirstTime._bMusicOn = False\n", flags);
+	}
+
+	[Fact]
+	public void IntroMoviePlaysOnceARunThenOnlyTheMusic()
+	{
+		Play.Start();
+		Assert.Contains("movie FINAL04output.mp4", Play.Do("wait 5"));
+		Assert.DoesNotContain("movie", Play.Do("scene JMcFloyd_Menu_2.0", "wait 1"));
+		Assert.Equal(1, Count(Play.Do("get PlayIntroVideoAtFirst.e"), "PlayIntroVideoAtFirst.e"));
+	}
+
+	[Fact]
+	public void UpAndDownScrollBetweenTheScreensAndEscapeQuits()
+	{
+		Play.Start();
+		Play.Do("wait 5", "tap engineMenu.btUp", "wait 2", "tap engineMenu.btUp");
+		Assert.Equal("engineMenu.startScreenPosition = 1\nengineMenu.percentUVFrom_BCKG = 1\nGObtUp/btFlick.percentAlpha = 0\n",
+			Play.Do("get engineMenu.startScreenPosition", "get engineMenu.percentUVFrom_BCKG", "get GObtUp/btFlick.percentAlpha"));
+		Play.Do("tap engineMenu.btDown", "tap engineMenu.btDown", "wait 2");
+		Assert.Equal("engineMenu.startScreenPosition = -1\nengineMenu.percentUVFrom_BCKG = 0\nGObtDown/btFlick.percentAlpha = 0\n",
+			Play.Do("get engineMenu.startScreenPosition", "get engineMenu.percentUVFrom_BCKG", "get GObtDown/btFlick.percentAlpha"));
+		Assert.Contains("quit", Play.Do("key Escape", "wait 0.1"));
+	}
+
+	[Fact]
+	public void LevelListShowsLockedUnlockedAndCurrentAndOpensTheShipSelection()
+	{
+		Play.Start();
+		Play.Do("wait 5", "pref btLevel2 1", "pref btLevel2Medal1 1", "pref currentLevel 2", "tap engineMenu.refreshLevelButtons");
+		string screen = Play.Do("show", "get btLevel4/Button.interactable");
+		Assert.Contains("btLevel2 Image RGBA(1.000, 1.000, 1.000, 1.000) sprLevelUnlock\nImageMedal1 Image RGBA(1.000, 1.000, 1.000, 1.000) medal1\nText Text \"2\" RGBA(0.478, 0.416, 0.416, 1.000)", screen);
+		Assert.Contains("btLevel3 Image RGBA(1.000, 1.000, 1.000, 1.000) sprLevelLastSelected\nText Text \"3\" RGBA(1.000, 1.000, 1.000, 1.000)", screen);
+		Assert.Contains("btLevel4 Image RGBA(1.000, 1.000, 1.000, 1.000) sprLevelLocked\nText Text \"4\" RGBA(0.000, 0.000, 0.000, 1.000)", screen);
+		Assert.Contains("Button.interactable = False", screen);
+		Assert.Contains("Text Text \"2\" RGBA(1.000, 1.000, 1.000, 1.000)", Play.Do("tap engineMenu.btPreSelectLevel 2", "show"));
+		Assert.Contains("Text Text \"2\" RGBA(0.612, 0.470, 0.470, 1.000)", Play.Do("tap engineMenu.btPreUnSelectLevel 2", "show"));
+		string ship = Play.Do("tap engineMenu.btSelectLevel 5", "prefs", "show");
+		Assert.Contains("currentLevel = 4", ship);
+		Assert.Contains("canvasGroupSelectShip CanvasGroup", ship);
+		Assert.DoesNotContain("canvasGroupStartScreen", ship);
+		string back = Play.Do("tap engineMenu.btBackFromShipSelect", "show", "get engineMenu.fsm");
+		Assert.Contains("canvasGroupStartScreen", back);
+		Assert.DoesNotContain("canvasGroupSelectShip", back);
+		Assert.Contains("engineMenu.fsm = SCREEN_START", back);
+	}
+
+	[Fact]
+	public void UnlocksResetBonusesAndArchPanels()
+	{
+		Play.Start();
+		string bonus = Play.Do("wait 5", "tap engineMenu.btUnlockLevels2", "get Button.interactable", "tap engineMenu.btVideoEnd2");
+		Assert.Contains("Button.interactable = True\nButton.interactable = True\nButton.interactable = False\n", bonus);
+		Assert.Contains("movie Video1.mp4", bonus);
+		string reset = Play.Do("tap engineMenu.btResetLevels", "prefs", "get tBtVideoEnd1/Button.interactable");
+		Assert.Contains("btLevel1 = 1\nbtLevel10 = 0", reset);
+		Assert.Contains("btLevel2Medal1 = 0", reset);
+		Assert.Contains("currentLevel = 0", reset);
+		Assert.Contains("tBtVideoEnd1/Button.interactable = False", reset);
+		Play.Do("wait 1.5");
+		Assert.Equal("engineMenu.archMiddle0Position = 2\n", Play.Do("tap engineMenu.btRightArch", "get engineMenu.archMiddle0Position"));
+		Assert.Equal("engineMenu.archMiddle0Position = 0\n", Play.Do("wait 1.1", "tap engineMenu.btLeftArch", "get engineMenu.archMiddle0Position"));
+	}
+
+	[Fact]
+	public void BonusOpensOnlyWhenAllThirtyLevelsHoldItsMedal()
+	{
+		Play.Start();
+		Play.Do("wait 5", "tap engineMenu.btUnlockLevels3", "pref btLevel30Medal3 0", "tap engineMenu.refreshLevelButtons");
+		Assert.Equal("tBtVideoEnd2/Button.interactable = True\ntBtVideoEnd3/Button.interactable = False\n",
+			Play.Do("get tBtVideoEnd2/Button.interactable", "get tBtVideoEnd3/Button.interactable"));
+	}
+
+	[Fact]
+	public void InputChoiceIsStoredAndShownAtStart()
+	{
+		Play.Start();
+		Assert.Contains("textInput Text \"Input 1\"", Play.Do("wait 5", "show"));
+		Play.Do("pref inputType 2", "scene JMcFloyd_Menu_2.0", "wait 0.1");
+		Assert.Contains("textInput Text \"Input 2\"", Play.Do("show"));
+		string chosen = Play.Do("tap engineMenu.BtInput3", "show", "prefs");
+		Assert.Contains("textInput Text \"Input 3\"", chosen);
+		Assert.Contains("inputType = 3", chosen);
+	}
+
+	[Fact]
+	public void QuickPlayWritesDefaultsShowsTheTipAndStartsTheGameOnce()
+	{
+		Play.Start();
+		Assert.Contains("currentLevel = 0\ncurrentPERSO = 1", Play.Do("wait 5", "tap engineMenu.btQuickPlay", "prefs"));
+		string loading = Play.Do("wait 1.5", "show");
+		Assert.Contains("canvasGroupStartScreen CanvasGroup alpha 0", loading);
+		Assert.Contains("txtTipOfTherDay Text \"Hold the right side to fly right", loading);
+		Assert.Equal(1, Count(Play.Do("tap engineMenu.btQuickPlay", "wait 2"), "scene JMcFloyd2.0"));
+	}
+}
