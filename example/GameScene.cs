@@ -4,6 +4,7 @@
 // lowest) shows a whole map. The level box (LimitDownLeft..LimitTopRight, the fluid grid's span) is three
 // views high, as the fluid draws a third of its rows, from the row of the view's top down.
 using System;
+using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
@@ -95,10 +96,10 @@ public static class GameScene
 		eng.prefabAnimal2 = Person("Animal", true, popup);
 		eng.prefabCoinGold = Coin("CoinGold", coin.cType.GOLD, popup);
 		eng.prefabCoinSilver = Coin("CoinSilver", coin.cType.SILVER, popup);
-		eng.prefabRock1 = Prefab(Rock(Box(B.Obj("Rock1", null, typeof(SpriteRenderer)), 16, Cell, CellCentre)).gameObject);
+		eng.prefabRock1 = Prefab(Rock(Box(Pic("Rock1"), 16, Cell, CellCentre)).gameObject);
 		eng.prefabRock2 = Prefab(Loose("Rock2"));
 		eng.prefabRock3 = Prefab(Loose("Rock3"));
-		GameObject hook = Box(B.Obj("HookInLevel", null, typeof(SpriteRenderer), typeof(Rigidbody2D)), 11, new Vector2(4, 4), new Vector2(0, 2));
+		GameObject hook = Box(Pic("HookInLevel", null, typeof(Rigidbody2D)), 11, new Vector2(4, 4), new Vector2(0, 2));
 		hook.tag = "TagHookerInLevel";
 		hook.GetComponent<Rigidbody2D>().mass = 100;
 		hook.AddComponent<CircleCollider2D>().isTrigger = true;
@@ -110,6 +111,9 @@ public static class GameScene
 
 		eng.audioSelectPerso = new AudioSource[5];
 		B.Fill(eng);
+		// The pause panel's, the tutorial's and the engine's sounds last 1 s.
+		foreach (AudioSource a in eng.GetComponentsInChildren<AudioSource>(true).Append(tutorial.audioBlip))
+			a.clip = AudioClip.Create(a.name, 44100, 1, 44100, false);
 		B.Obj("Loader").AddComponent<Loader>().e = eng;
 	}
 
@@ -122,10 +126,17 @@ public static class GameScene
 
 	static Transform Prefab(GameObject go) => Runtime.Prefab(go).transform;
 
+	// An object showing the blank picture.
+	static GameObject Pic(string name, Transform parent = null, params Type[] more)
+	{
+		GameObject go = B.Obj(name, parent, more);
+		go.AddComponent<SpriteRenderer>().sprite = B.BlankSprite();
+		return go;
+	}
+
 	static Transform Background(string name, FullscreenSprite.eParamDistr dist)
 	{
-		GameObject go = B.Obj(name, null, typeof(SpriteRenderer));
-		go.GetComponent<SpriteRenderer>().sprite = B.BlankSprite();
+		GameObject go = Pic(name);
 		go.AddComponent<FullscreenSprite>().dist = dist;
 		return go.transform;
 	}
@@ -147,7 +158,7 @@ public static class GameScene
 	// the whole ground row until engine sets a platform's).
 	static Transform Ground(string name, bool walkable)
 	{
-		GameObject go = Box(B.Obj("Ground" + name, null, typeof(SpriteRenderer)), 9, Cell, CellCentre);
+		GameObject go = Box(Pic("Ground" + name), 9, Cell, CellCentre);
 		if (walkable)
 		{
 			Rock strip = Rock(Box(B.Obj("collWallHuman", go.transform), 16, new Vector2(12, 2), new Vector2(6, -1), true));
@@ -169,7 +180,7 @@ public static class GameScene
 	// A rock the ship can knock into people.
 	static GameObject Loose(string name)
 	{
-		GameObject go = Box(B.Obj(name, null, typeof(SpriteRenderer), typeof(Rigidbody2D)), 22, new Vector2(10, 10), new Vector2(6, -5));
+		GameObject go = Box(Pic(name, null, typeof(Rigidbody2D)), 22, new Vector2(10, 10), new Vector2(6, -5));
 		go.GetComponent<Rigidbody2D>().gravityScale = 5;
 		return go;
 	}
@@ -183,9 +194,9 @@ public static class GameScene
 		p.stepAnimMultip = 3;
 		p.Ship = new GameObject[7];
 		for (int i = 0; i < 7; i++)
-			p.Ship[i] = B.Obj("Ship" + i, go.transform, typeof(SpriteRenderer));
-		p.ShipRelax = B.Obj("ShipRelax", go.transform, typeof(SpriteRenderer), typeof(ShipColorTint));
-		p.ShipGrounded = B.Obj("ShipGrounded", go.transform, typeof(SpriteRenderer), typeof(ShipColorTint));
+			p.Ship[i] = Pic("Ship" + i, go.transform);
+		p.ShipRelax = Pic("ShipRelax", go.transform, typeof(ShipColorTint));
+		p.ShipGrounded = Pic("ShipGrounded", go.transform, typeof(ShipColorTint));
 		// The whole hook: player / AnchorHandle / Hook, with the chain links beside the hook.
 		p.GOWholeHook = B.Obj("AnchorHandle", go.transform);
 		for (int i = 0; i < 3; i++)
@@ -200,6 +211,7 @@ public static class GameScene
 		B.Fill(h);
 		p.GOWholeHook.SetActive(false);
 		p.audioShipHit = B.Audio(go);
+		p.audioShipHit.clip = AudioClip.Create("hit", 44100, 1, 44100, false);
 		return Prefab(go);
 	}
 
@@ -207,7 +219,7 @@ public static class GameScene
 	// lands on platforms.
 	static Transform Person(string name, bool animal, Transform popup)
 	{
-		GameObject go = Box(B.Obj(name, null, typeof(Animator), typeof(SpriteRenderer), typeof(Rigidbody2D)), 14, new Vector2(4, 6), new Vector2(0, 3), true);
+		GameObject go = Box(Pic(name, null, typeof(Animator), typeof(Rigidbody2D)), 14, new Vector2(4, 6), new Vector2(0, 3), true);
 		go.GetComponent<Rigidbody2D>().mass = 5;
 		go.GetComponent<Rigidbody2D>().gravityScale = 5;
 		Human2 h = go.AddComponent<Human2>();
@@ -220,9 +232,8 @@ public static class GameScene
 
 	static Transform Coin(string name, coin.cType type, Transform popup)
 	{
-		GameObject go = B.Obj(name, null, typeof(SpriteRenderer), typeof(CapsuleCollider2D));
+		GameObject go = Pic(name, null, typeof(CapsuleCollider2D));
 		go.layer = 10;
-		go.GetComponent<SpriteRenderer>().sprite = B.BlankSprite();
 		go.GetComponent<CapsuleCollider2D>().isTrigger = true;
 		go.GetComponent<CapsuleCollider2D>().size = new Vector2(6, 6);
 		coin c = go.AddComponent<coin>();

@@ -80,7 +80,12 @@ public static class MenuScenes
 			d.tBtSelectShip[i] = Button("tBtSelectShip" + i, panel.transform);
 			d.OnOffSelected[i] = d.tBtSelectShip[i].gameObject;
 			d.txtShip[i] = Build.Obj("txtShip" + i, d.tBtSelectShip[i], typeof(Text)).GetComponent<Text>();
-			d.tMiroite[i] = Build.Fill(Build.Obj("tMiroite" + i, d.tBtSelectShip[i], typeof(Image)).AddComponent<miroite>()).transform;
+			// A sparkle jumps between two corners beside it on the button (children of its own would move with it).
+			miroite s = Build.Obj("tMiroite" + i, d.tBtSelectShip[i], typeof(Image)).AddComponent<miroite>();
+			s.tLowLeft = Build.Obj("tLowLeft", d.tBtSelectShip[i]).transform;
+			s.tUpRight = Build.Obj("tUpRight", d.tBtSelectShip[i]).transform;
+			s.tUpRight.localPosition = new Vector3(100, 100, 0);
+			d.tMiroite[i] = s.transform;
 			d.tPersosIdle[i] = Anim<myAnimImage>("tPersosIdle" + i, panel.transform);
 			d.tPersosTalk[i] = Anim<ImgAnim>("tPersosTalk" + i, panel.transform);
 		}

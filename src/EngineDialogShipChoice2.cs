@@ -280,7 +280,7 @@ public class EngineDialogShipChoice2 : MonoBehaviour {
 		audioMixerVolumeTarget = 5f;
 		audioMixerVolumeTargetSpeed = 2.05f;
 		if (audioLevelMusic != null) {
-			audioLevelMusic.outputAudioMixerGroup.audioMixer.SetFloat("volumeMusicParam", audioMixerVolume);
+			audioLevelMusic.outputAudioMixerGroup.audioMixer.SetFloat("volumeMusicParam", Mathf.Min(audioMixerVolumeFromPauseMUSIC, audioMixerVolume));
 		}
 
 	}
@@ -291,7 +291,7 @@ public class EngineDialogShipChoice2 : MonoBehaviour {
 			// SetFloat keeps running every frame during the fade-out.
 			audioMixerVolume = Mathf.Lerp(audioMixerVolume, audioMixerVolumeTarget, Time.deltaTime * audioMixerVolumeTargetSpeed);
 			if (audioLevelMusic != null) {
-				audioLevelMusic.outputAudioMixerGroup.audioMixer.SetFloat("volumeMusicParam", audioMixerVolume);
+				audioLevelMusic.outputAudioMixerGroup.audioMixer.SetFloat("volumeMusicParam", Mathf.Min(audioMixerVolumeFromPauseMUSIC, audioMixerVolume));
 			}
 		} 
 	}
