@@ -20,8 +20,8 @@ public static class GameScene
 	{
 		for (int i = 0; i < 32; i++)
 		{
-			// Coins meet only the ship and its hook; the ship's hook hangs from it; after the level the ship
-			// leaves through the scenery, meeting people only.
+			// Coins meet only the ship and its hook; after the level the ship leaves through the scenery,
+			// meeting people only. The ship's hook hangs from the ship and passes the level's hook.
 			Physics2D.IgnoreLayerCollision(10, i, i != 8 && i != 20);
 			Physics2D.IgnoreLayerCollision(24, i, i != 14);
 		}

@@ -1373,7 +1373,7 @@ public class engine : MonoBehaviour
 				if (Mathf.Ceil(scoreTimeInSecOld) == 1f + Mathf.Ceil(scoreTimeInSec))
 				{
 					textTime2.transform.localScale = new Vector3(2f, 2f, 1f);
-					textTime2.text = Mathf.Ceil(scoreTimeInSec).ToString("F0");
+					textTime2.text = ((int)Mathf.Ceil(scoreTimeInSec)).ToString("F0");
 				}
 				else
 				{

@@ -106,7 +106,9 @@ public class PauseSoundTutoTests
 	public void SettingsAreOnWhenUnsetAndOffCapsEveryScene()
 	{
 		Game(2);
-		Assert.Contains("SF_MUSIC = 1\nSF_SOUND = 1", Play.Do("prefs"));
+		string on = Play.Do("prefs", "show");
+		Assert.Contains("SF_MUSIC = 1\nSF_SOUND = 1", on);
+		Assert.Contains("spBtSoundOn", on);
 		Assert.True(Db("volumeMusicParam") > -80f);
 		Play.Start();
 		Play.Do("pref SF_SOUND 0", "pref SF_MUSIC 0", "wait 5", "tap engineMenu.btSelectLevel 1", "wait 1");

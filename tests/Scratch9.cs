@@ -168,4 +168,61 @@ public class Scratch9
 		}
 		o.WriteLine(Play.Do("get engineDebrief.TOTAL_HUMAN", "get engineDebrief.TOTAL_EXTRATIME", "prefs"));
 	}
+
+	[Fact]
+	public void Gas()
+	{
+		string s = Game();
+		newPlayer p = All<newPlayer>().Single();
+		Human2 h = All<Human2>().First(x => !x.bZ && !x.bAnimal && x.transform.position.y < -400);
+		Human2 z = All<Human2>().First(x => x.bZ);
+		for (int i = 0; i < 60; i++)
+		{
+			if (i < 20) { p.transform.position = new Vector3(-60, -390, 0); Play.Do("press 540 900", "fingers 2"); }
+			if (i == 20) Play.Do("release", "fingers 0");
+			if (i > 20 && i < 30) p.transform.position = new Vector3(60, -390, 0);
+			if (i > 20 && i < 30) Play.Do("press 540 900", "fingers 2");
+			if (i == 30) Play.Do("release", "fingers 0");
+			if (i > 30) p.transform.position = new Vector3(0, -250, 0);
+			Play.Do("wait 0.1");
+			o.WriteLine(i + " " + h.human2St + " " + h.witnessClra + " " + h.transform.position + " z " + z.human2St + " " + z.witnessClra + " " + z.transform.position);
+		}
+	}
+
+	static System.Collections.Generic.List<string> cmds = new System.Collections.Generic.List<string>();
+	static void C(params string[] c) { cmds.AddRange(c); Play.Do(c); }
+
+	[Fact]
+	public void Auto()
+	{
+		Play.Start(); C("pref currentLevel 2", "scene JMcFloyd2.0", "wait 2.2");
+		newPlayer p = All<newPlayer>().Single();
+		Rigidbody2D rb = p.GetComponent<Rigidbody2D>();
+		var wps = new[] { new Vector2(0, -385), new Vector2(55, -385), new Vector2(55, -300), new Vector2(-53, -300), new Vector2(-53, -318) };
+		int w = 0; string last = "";
+		for (int k = 0; k < 400 && w < wps.Length; k++)
+		{
+			Vector2 pos = p.transform.position, v = rb.velocity, t = wps[w];
+			if ((t - pos).magnitude < 4) { w++; continue; }
+			float dvx = Mathf.Clamp((t.x - pos.x) * 1.5f, -30, 30), dvy = Mathf.Clamp((t.y - pos.y) * 1.5f, -30, 30);
+			string c;
+			if (v.y < dvy) c = v.x < dvx - 4 ? "R" : v.x > dvx + 4 ? "L" : "U";
+			else c = "N";
+			if (c != last)
+			{
+				if (c == "N") C("release", "fingers 0");
+				else if (c == "U") C("press 540 960", "fingers 2");
+				else C("press " + (c == "R" ? 900 : 100) + " 960", "fingers 0");
+				last = c;
+			}
+			C("wait 0.3");
+		}
+		C("release", "fingers 0", "wait 1");
+		o.WriteLine(w + " " + p.transform.position + " " + p.GOWholeHook.activeSelf);
+		var sb = new System.Text.StringBuilder();
+		string prev = null; float acc = 0;
+		foreach (string c in cmds) { if (c == "wait 0.3") { acc += 0.3f; continue; } if (acc > 0) sb.AppendLine("wait " + acc.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)); acc = 0; sb.AppendLine(c); }
+		if (acc > 0) sb.AppendLine("wait " + acc.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+		System.IO.File.WriteAllText("/tmp/auto.txt", sb.ToString());
+	}
 }
