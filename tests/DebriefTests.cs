@@ -106,10 +106,13 @@ public class DebriefTests
 		Assert.True(Get<CanvasGroup>("grSelectShip").alpha == 1f && GameObject.Find("grDebrief") == null);
 		Assert.Contains("txtTipOfTherDay Text \"Mind the moving rocks", Play.Do("tap engineDebrief.btNextLevel", "show"));
 		Assert.Contains("scene JMcFloyd2.0", Play.Do("wait 1.2"));
+		// Only gotoMainMenuFromDebrief, after medal 1, also unlocks the level after next (keys count from 1).
 		foreach (string leave in new[] { "gotoMainMenuFromDebrief", "gotoMainMenuFromInGame", "btMainMenu" })
 		{
 			Debrief(2, "TOTAL_HUMAN2 3");
-			Assert.Contains("scene JMcFloyd_Menu_2.0", Play.Do("wait 5", "tap engineDebrief." + leave));
+			string menu = Play.Do("wait 5", "tap engineDebrief." + leave, "prefs");
+			Assert.Contains("scene JMcFloyd_Menu_2.0", menu);
+			Assert.Equal(leave == "gotoMainMenuFromDebrief", menu.Contains("btLevel4 = 1"));
 		}
 		Debrief(2, "TOTAL_HUMAN2 3");
 		Play.Do("wait 5", "tap engineDebrief.gotoRePlayFromDebrief");
@@ -143,15 +146,6 @@ public class DebriefTests
 		Assert.Contains("btLevel30Medal3 = 1", end);
 		Assert.DoesNotContain("btNext", end);
 		Assert.True(Get<engineDebrief>("Canvas").audioReward.isPlaying);
-	}
-
-	// Medal 1 on the way out unlocks the next level's button (keys count from 1), the last one too.
-	[Fact]
-	public void LeavingAfterMedalOneUnlocksTheNextLevelUpToTheLast()
-	{
-		Debrief(28, "TOTAL_EXTRATIME28 80");
-		Play.Do("wait 6", "tap engineDebrief.gotoMainMenuFromDebrief");
-		Assert.Contains("btLevel30 = 1", Play.Do("prefs"));
 	}
 
 	[Fact]

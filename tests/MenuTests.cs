@@ -1,10 +1,18 @@
 using System.IO;
+using System.Linq;
 using Xunit;
 
 // Issue 6: splash screen and main menu, played through the example's commands.
 public class MenuTests
 {
 	static int Count(string text, string part) => text.Split(part).Length - 1;
+
+	// A fresh run up to the menu (splash and intro movie done), then the commands; returns their output.
+	static string Menu(params string[] commands)
+	{
+		Play.Start();
+		return Play.Do(commands.Prepend("wait 5").ToArray());
+	}
 
 	[Fact]
 	public void SplashFadesInThenOutToTheMenu()
@@ -34,8 +42,7 @@ public class MenuTests
 	[Fact]
 	public void IntroMoviePlaysOnceARunThenOnlyTheMusic()
 	{
-		Play.Start();
-		Assert.Contains("movie FINAL04output.mp4", Play.Do("wait 5"));
+		Assert.Contains("movie FINAL04output.mp4", Menu());
 		Assert.DoesNotContain("movie", Play.Do("scene JMcFloyd_Menu_2.0", "wait 1"));
 		Assert.Equal(1, Count(Play.Do("get PlayIntroVideoAtFirst.e"), "PlayIntroVideoAtFirst.e"));
 	}
@@ -43,8 +50,7 @@ public class MenuTests
 	[Fact]
 	public void UpAndDownScrollBetweenTheScreensAndEscapeQuits()
 	{
-		Play.Start();
-		Play.Do("wait 5", "tap engineMenu.btUp", "wait 2", "tap engineMenu.btUp");
+		Menu("tap engineMenu.btUp", "wait 2", "tap engineMenu.btUp");
 		Assert.Equal("engineMenu.startScreenPosition = 1\nengineMenu.percentUVFrom_BCKG = 1\nGObtUp/btFlick.percentAlpha = 0\n",
 			Play.Do("get engineMenu.startScreenPosition", "get engineMenu.percentUVFrom_BCKG", "get GObtUp/btFlick.percentAlpha"));
 		Play.Do("tap engineMenu.btDown", "tap engineMenu.btDown", "wait 2");
@@ -56,8 +62,7 @@ public class MenuTests
 	[Fact]
 	public void LevelListShowsLockedUnlockedAndCurrentAndOpensTheShipSelection()
 	{
-		Play.Start();
-		Play.Do("wait 5", "pref btLevel2 1", "pref btLevel2Medal1 1", "pref currentLevel 2", "tap engineMenu.refreshLevelButtons");
+		Menu("pref btLevel2 1", "pref btLevel2Medal1 1", "pref currentLevel 2", "tap engineMenu.refreshLevelButtons");
 		string screen = Play.Do("show", "get btLevel4/Button.interactable");
 		Assert.Contains("btLevel2 Image RGBA(1.000, 1.000, 1.000, 1.000) sprLevelUnlock\nImageMedal1 Image RGBA(1.000, 1.000, 1.000, 1.000) medal1\nText Text \"2\" RGBA(0.478, 0.416, 0.416, 1.000)", screen);
 		Assert.Contains("btLevel3 Image RGBA(1.000, 1.000, 1.000, 1.000) sprLevelLastSelected\nText Text \"3\" RGBA(1.000, 1.000, 1.000, 1.000)", screen);
@@ -78,10 +83,13 @@ public class MenuTests
 	[Fact]
 	public void UnlocksResetBonusesAndArchPanels()
 	{
-		Play.Start();
-		string bonus = Play.Do("wait 5", "tap engineMenu.btUnlockLevels2", "get Button.interactable", "tap engineMenu.btVideoEnd2");
-		Assert.Contains("Button.interactable = True\nButton.interactable = True\nButton.interactable = False\n", bonus);
+		string bonus = Menu("tap engineMenu.btUnlockLevels2", "get tBtVideoEnd1/Button.interactable", "get tBtVideoEnd2/Button.interactable",
+			"get tBtVideoEnd3/Button.interactable", "tap engineMenu.btVideoEnd2");
+		Assert.Contains("tBtVideoEnd1/Button.interactable = True\ntBtVideoEnd2/Button.interactable = True\ntBtVideoEnd3/Button.interactable = False\n", bonus);
 		Assert.Contains("movie Video1.mp4", bonus);
+		// A bonus needs its medal on all 30 levels: the last one missing keeps it closed.
+		Assert.Equal("tBtVideoEnd3/Button.interactable = False\n", Play.Do("tap engineMenu.btUnlockLevels3", "pref btLevel30Medal3 0",
+			"tap engineMenu.refreshLevelButtons", "get tBtVideoEnd3/Button.interactable"));
 		string reset = Play.Do("tap engineMenu.btResetLevels", "prefs", "get tBtVideoEnd1/Button.interactable");
 		Assert.Contains("btLevel1 = 1\nbtLevel10 = 0", reset);
 		Assert.Contains("btLevel2Medal1 = 0", reset);
@@ -93,19 +101,9 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void BonusOpensOnlyWhenAllThirtyLevelsHoldItsMedal()
-	{
-		Play.Start();
-		Play.Do("wait 5", "tap engineMenu.btUnlockLevels3", "pref btLevel30Medal3 0", "tap engineMenu.refreshLevelButtons");
-		Assert.Equal("tBtVideoEnd2/Button.interactable = True\ntBtVideoEnd3/Button.interactable = False\n",
-			Play.Do("get tBtVideoEnd2/Button.interactable", "get tBtVideoEnd3/Button.interactable"));
-	}
-
-	[Fact]
 	public void InputChoiceIsStoredAndShownAtStart()
 	{
-		Play.Start();
-		Assert.Contains("textInput Text \"Input 1\"", Play.Do("wait 5", "show"));
+		Assert.Contains("textInput Text \"Input 1\"", Menu("show"));
 		Play.Do("pref inputType 2", "scene JMcFloyd_Menu_2.0", "wait 0.1");
 		Assert.Contains("textInput Text \"Input 2\"", Play.Do("show"));
 		string chosen = Play.Do("tap engineMenu.BtInput3", "show", "prefs");
@@ -116,8 +114,7 @@ public class MenuTests
 	[Fact]
 	public void QuickPlayWritesDefaultsShowsTheTipAndStartsTheGameOnce()
 	{
-		Play.Start();
-		Assert.Contains("currentLevel = 0\ncurrentPERSO = 1", Play.Do("wait 5", "tap engineMenu.btQuickPlay", "prefs"));
+		Assert.Contains("currentLevel = 0\ncurrentPERSO = 1", Menu("tap engineMenu.btQuickPlay", "prefs"));
 		string loading = Play.Do("wait 1.5", "show");
 		Assert.Contains("canvasGroupStartScreen CanvasGroup alpha 0", loading);
 		Assert.Contains("txtTipOfTherDay Text \"Hold the right side to fly right", loading);

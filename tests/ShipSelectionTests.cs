@@ -30,7 +30,7 @@ public class ShipSelectionTests
 	{
 		Play.Start();
 		Play.Do("wait 5", "pref btLevel5 0", "pref btLevel10 1", "pref btLevel15 2", "tap engineMenu.btSelectLevel 1");
-		string screen = Play.Do("show", "get Button.interactable");
+		string screen = Play.Do("show");
 		Assert.Contains("txtShip0 Text \"\" RGBA(1.000, 1.000, 1.000, 1.000)", screen);
 		Assert.Contains("txtShip1 Text \"\" RGBA(0.000, 0.000, 0.000, 1.000)", screen);
 		Assert.Contains("txtShip2 Text \"\" RGBA(1.000, 1.000, 1.000, 1.000)\ntMiroite2", screen);
@@ -53,18 +53,11 @@ public class ShipSelectionTests
 		Assert.Contains("textDialog Text \"Full power, nothing can stop me!\"", screen);
 		Assert.Contains("tMiroite0", screen);
 		Assert.DoesNotContain("tMiroite2", screen);
-	}
-
-	[Fact]
-	public void SkillValueLightsThatManyOfTheFiveBars()
-	{
-		Open("1");
-		// Pilot 2: power 1, weight 1, gravity 2, resistance 0, parachute 2, maniability 5.
-		string screen = Play.Do("tap EngineDialogShipChoice2.btSelectShip 2", "show");
-		Assert.Contains("skillsPower0", screen);
-		Assert.DoesNotContain("skillsPower1", screen);
-		Assert.DoesNotContain("skillsResistance0", screen);
-		Assert.Contains("skillsManiability4", screen);
+		// A skill value v lights the first v of five bars: Jared has power 5, weight 2, parachute 0 (Janus 3 and 1).
+		Assert.Contains("skillsPower4", screen);
+		Assert.Contains("skillsWeight1", screen);
+		Assert.DoesNotContain("skillsWeight2", screen);
+		Assert.DoesNotContain("skillsParachute0", screen);
 	}
 
 	[Fact]

@@ -1,7 +1,6 @@
 // Stand-in for the game engine's animation types: a plain replacement written for these scripts, not the engine.
 // Every clip lasts 1 s: a state's normalizedTime grows by deltaTime each frame; a trigger enters the state
 // named like it without "Trigger".
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -4,9 +4,8 @@
 // - gameObject.Message(name, arg) sends a message (e.g. "OnTriggerEnter2D" with the Collider2D) to every
 //   behaviour of an active GameObject, enabled or not, like the engine's collision messages; it returns
 //   whether some behaviour had the method. A message returning IEnumerator is started as a coroutine.
-// - Component has internal virtual hooks a part may override: EngineAwake (first activation),
-//   EngineEnable / EngineDisable (Behaviour only), EngineUpdate (each frame after Update and the coroutines,
-//   on the enabled components of active objects, scripts excepted) and EngineDestroy.
+// - Component has an internal virtual hook a part may override: EngineUpdate (each frame after Update and
+//   the coroutines, on the enabled components of active objects, scripts excepted).
 // - Instantiate copies every instance field of each component (arrays and List<T> are copied, references to
 //   objects of the cloned tree point at the clones); a field marked [System.NonSerialized] is not copied and
 //   keeps its initial value, which suits per-instance state such as contact lists.
@@ -22,8 +21,6 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-
     public class Object
     {
         internal bool destroyed;
@@ -51,9 +48,9 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             Cloner.Clone(original, null, (position, rotation));
 
-        public static void Destroy(Object obj, float t = 0f)
+        public static void Destroy(Object obj)
         {
-            if (!IsNull(obj)) Runtime.QueueDestroy(obj, t);
+            if (!IsNull(obj)) Runtime.QueueDestroy(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -124,8 +121,6 @@ namespace UnityEngine
             else if (!was && now) Runtime.Activate(this);
         }
 
-        public bool CompareTag(string tag) => this.tag == tag;
-
         public T GetComponent<T>()
         {
             foreach (Component c in components)
@@ -139,36 +134,6 @@ namespace UnityEngine
             foreach (Component c in components)
                 if (c is T t && !c.destroyed) list.Add(t);
             return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default;
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            Collect(transform, includeInactive, list);
-            return list.ToArray();
-        }
-
-        static void Collect<T>(Transform t, bool includeInactive, List<T> list)
-        {
-            if (!includeInactive && !t.gameObject.activeInHierarchy) return;
-            list.AddRange(t.gameObject.GetComponents<T>());
-            foreach (Transform child in t.children) Collect(child, includeInactive, list);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t is not null; t = t.parentT)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
         }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -190,10 +155,9 @@ namespace UnityEngine
             return c;
         }
 
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        public void SendMessage(string methodName)
         {
-            if (!Message(methodName, value) && options == SendMessageOptions.RequireReceiver)
-                Console.WriteLine("SendMessage " + methodName + " has no receiver!");
+            if (!Message(methodName, null)) Console.WriteLine("SendMessage " + methodName + " has no receiver!");
         }
 
         internal bool Message(string methodName, object arg)
@@ -225,22 +189,27 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public string tag => gameObject.tag;
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public bool CompareTag(string tag) => gameObject.tag == tag;
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var list = new List<T>();
+            Collect(transform, includeInactive, list);
+            return list.ToArray();
+        }
+
+        static void Collect<T>(Transform t, bool includeInactive, List<T> list)
+        {
+            if (!includeInactive && !t.gameObject.activeInHierarchy) return;
+            list.AddRange(t.gameObject.GetComponents<T>());
+            foreach (Transform child in t.children) Collect(child, includeInactive, list);
+        }
 
         internal bool awoken;
 
-        internal virtual void EngineAwake() { }
-        internal virtual void EngineEnable() { }
-        internal virtual void EngineDisable() { }
         internal virtual void EngineUpdate() { }
-        internal virtual void EngineDestroy() { }
     }
 
     public class Behaviour : Component
@@ -267,9 +236,9 @@ namespace UnityEngine
     {
         internal bool started;
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Coroutine.Start(this, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => Coroutine.Start(this, routine);
 
-        public Coroutine StartCoroutine(string methodName, object value = null)
+        public Coroutine StartCoroutine(string methodName)
         {
             Handler h = Messages.Find(GetType(), methodName);
             if (h is null || !typeof(IEnumerator).IsAssignableFrom(h.method.ReturnType))
@@ -278,14 +247,12 @@ namespace UnityEngine
                 return null;
             }
             IEnumerator routine;
-            try { routine = (IEnumerator)h.call(this, value); }
+            try { routine = (IEnumerator)h.call(this, null); }
             catch (Exception ex) { Console.WriteLine(ex.ToString()); return null; }
-            return Coroutine.Start(this, routine, methodName);
+            return Coroutine.Start(this, routine);
         }
 
         public void StopCoroutine(IEnumerator routine) => Coroutine.StopWhere(c => c.owner == this && c.root == routine);
-        public void StopCoroutine(Coroutine routine) => Coroutine.StopWhere(c => c.owner == this && c == routine);
-        public void StopCoroutine(string methodName) => Coroutine.StopWhere(c => c.owner == this && c.methodName == methodName);
         public void StopAllCoroutines() => Coroutine.StopWhere(c => c.owner == this);
 
         public static void print(object message) => Console.WriteLine(message?.ToString() ?? "Null");
@@ -316,10 +283,8 @@ namespace UnityEngine
         }
 
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentT is null ? ls : Vector3.Scale(parentT.lossyScale, ls);
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         internal Vector3 TransformPoint(Vector3 p)
         {
@@ -339,9 +304,7 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers) => lr = lr * Quaternion.Euler(eulers);
         public void Translate(Vector3 translation) => position += rotation * translation;
 
-        public Transform parent { get => parentT; set => SetParent(value, true); }
-
-        public void SetParent(Transform parent) => SetParent(parent, true);
+        public Transform parent => parentT;
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
@@ -410,7 +373,7 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public enum Axis { Horizontal, Vertical }
+        public enum Axis { Horizontal }
 
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
@@ -418,16 +381,7 @@ namespace UnityEngine
         public Vector2 anchoredPosition { get; set; }
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - new Vector2(sizeDelta.x * pivot.x, sizeDelta.y * pivot.y);
-            set
-            {
-                Vector2 d = value - offsetMin;
-                sizeDelta -= d;
-                anchoredPosition += new Vector2(d.x * (1f - pivot.x), d.y * (1f - pivot.y));
-            }
-        }
+        public Vector2 offsetMin => anchoredPosition - new Vector2(sizeDelta.x * pivot.x, sizeDelta.y * pivot.y);
 
         public Vector2 offsetMax
         {
@@ -453,14 +407,8 @@ namespace UnityEngine
             }
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 ps = ParentSize;
-            Vector2 sd = sizeDelta;
-            if (axis == Axis.Horizontal) sd.x = size - ps.x * (anchorMax.x - anchorMin.x);
-            else sd.y = size - ps.y * (anchorMax.y - anchorMin.y);
-            sizeDelta = sd;
-        }
+        public void SetSizeWithCurrentAnchors(Axis axis, float size) =>
+            sizeDelta = new Vector2(size - ParentSize.x * (anchorMax.x - anchorMin.x), sizeDelta.y);
     }
 
     [AttributeUsage(AttributeTargets.Class)]

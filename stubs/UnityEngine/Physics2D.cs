@@ -33,11 +33,7 @@ namespace UnityEngine
             }
         }
 
-        public bool isKinematic
-        {
-            get => type == RigidbodyType2D.Kinematic;
-            set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic;
-        }
+        public bool isKinematic { set => bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
 
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
 
@@ -88,7 +84,15 @@ namespace UnityEngine
             }
         }
 
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
+        public Rigidbody2D attachedRigidbody
+        {
+            get
+            {
+                for (Transform t = transform; t is not null; t = t.parentT)
+                    if (t.gameObject.GetComponent<Rigidbody2D>() is Rigidbody2D rb) return rb;
+                return null;
+            }
+        }
     }
 
     public class BoxCollider2D : Collider2D
@@ -112,9 +116,7 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
-        public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
-        public Transform transform => gameObject.transform;
+        public GameObject gameObject => collider.attachedRigidbody?.gameObject ?? collider.gameObject;
     }
 
     public static class Physics2D

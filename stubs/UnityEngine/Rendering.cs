@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point, Bilinear }
+    public enum FilterMode { Point }
 
     public enum TextureFormat { ARGB32 }
 
@@ -66,12 +66,14 @@ namespace UnityEngine
         public static int PropertyToID(string name) => Animator.StringToHash(name);
     }
 
-    public class Renderer : Component
+    public class SpriteRenderer : Component
     {
         Material mat;
 
+        public Sprite sprite { get; set; }
+        public bool flipX { get; set; }
         public bool enabled { get; set; } = true;
-        public Material sharedMaterial { get => mat ??= new Material(); set => mat = value; }
+        public Material sharedMaterial => mat ??= new Material();
 
         // Whether its bounds meet the main camera's view.
         public bool isVisible
@@ -91,23 +93,17 @@ namespace UnityEngine
         {
             get
             {
-                Vector3 s = transform.lossyScale, size = this is SpriteRenderer r && r.sprite != null ? r.sprite.bounds.size : Vector3.zero;
+                Vector3 s = transform.lossyScale, size = sprite != null ? sprite.bounds.size : Vector3.zero;
                 return new Bounds(transform.position, new Vector3(Math.Abs(s.x) * size.x, Math.Abs(s.y) * size.y, 0f));
             }
         }
-    }
-
-    public class SpriteRenderer : Renderer
-    {
-        public Sprite sprite { get; set; }
-        public bool flipX { get; set; }
     }
 
     public class Texture : Object
     {
         public virtual int width { get; }
         public virtual int height { get; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public FilterMode filterMode { get; set; }
         public Vector2 texelSize => new Vector2(width == 0 ? 0f : 1f / width, height == 0 ? 0f : 1f / height);
     }
 
@@ -149,14 +145,11 @@ namespace UnityEngine
         internal Sprite(Texture2D texture, Rect rect, float pixelsPerUnit)
         {
             this.texture = texture;
-            this.rect = rect;
-            this.pixelsPerUnit = pixelsPerUnit;
+            bounds = new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
         }
 
         public Texture2D texture { get; }
-        public Rect rect { get; }
-        public float pixelsPerUnit { get; }
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
+        public Bounds bounds { get; }
     }
 
     public class Light : Behaviour

@@ -2,9 +2,9 @@
 //
 // Host API. The host registers one builder per scene with SceneManager.Register(name, build) (the first one
 // registered is the start scene), optionally sets PlayerPrefs.FilePath (loads that file; every set writes it),
-// Application.systemLanguage and Screen.width/height, then calls Runtime.Start(firstScene = null), which builds
-// the scene (printing "scene NAME"; the objects the builder creates get Awake/OnEnable after it returns, Start
-// before their first Update); called again between frames, Runtime.Start(name) loads that scene at once.
+// Application.systemLanguage and Screen.width/height, then calls Runtime.Start(), which builds the start scene
+// (printing "scene NAME"; the objects the builder creates get Awake/OnEnable after it returns, Start before
+// their first Update).
 // Runtime.RunFrame() plays one frame of 1/60 s and Runtime.RunSeconds(s) as many frames as fit in s; both do
 // nothing once Application.HasQuit is set (Application.Quit prints "quit"). Input comes from Input.SetPointer(down,
 // position) (mouse button 0 and one finger), Input.SetFingers(n) and Input.PressKey(key) (pressed and released in
@@ -29,18 +29,17 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static bool building;
-        static readonly List<(Object obj, double due)> destroyQueue = new List<(Object, double)>();
+        static readonly List<Object> destroyQueue = new List<Object>();
         static string pendingScene;
         static readonly List<AsyncOperation> pendingAsync = new List<AsyncOperation>();
         internal static readonly List<string> guiLabels = new List<string>();
 
         public static IReadOnlyList<string> GuiLabels => guiLabels;
 
-        public static void Start(string firstScene = null)
+        public static void Start()
         {
-            string name = firstScene ?? (SceneManager.order.Count > 0 ? SceneManager.order[0] : null);
-            if (name is null) throw new InvalidOperationException("no scene registered");
-            LoadNow(name);
+            if (SceneManager.order.Count == 0) throw new InvalidOperationException("no scene registered");
+            LoadNow(SceneManager.order[0]);
         }
 
         public static void RunSeconds(float seconds)
@@ -61,14 +60,14 @@ namespace UnityEngine
 
             RunStarts();
             float step = Time.fixedDeltaTime;
-            while (step > 0f && Time.fixedTimeD + step <= Time.timeD + 1e-7)
+            while (Time.fixedTimeD + step <= Time.timeD + 1e-7)
             {
                 Time.fixedTimeD += step;
                 Time.inFixed = true;
                 try
                 {
                     Broadcast("FixedUpdate");
-                    try { Physics2D.Simulate(step); } catch (Exception ex) { Console.WriteLine(ex.ToString()); }
+                    Guard(() => Physics2D.Simulate(step));
                 }
                 finally { Time.inFixed = false; }
             }
@@ -131,11 +130,10 @@ namespace UnityEngine
             try { a(); } catch (Exception ex) { Console.WriteLine(ex.ToString()); }
         }
 
-        // Objects and components are only added during a frame (destruction waits for its end), so an index loop
-        // over the counts at the start visits exactly what existed then.
-        static void Broadcast(string message)
+        // The components of the active objects. Objects and components are only added during a frame (destruction
+        // waits for its end), so an index loop over the counts at the start visits exactly what existed then.
+        static IEnumerable<Component> FrameComponents()
         {
-            Dictionary<Type, Handler> table = Messages.Table(message);
             int n = objects.Count;
             for (int i = 0; i < n; i++)
             {
@@ -143,56 +141,41 @@ namespace UnityEngine
                 if (go.destroyed || !go.activeInHierarchy) continue;
                 List<Component> cs = go.components;
                 int m = cs.Count;
-                for (int j = 0; j < m && j < cs.Count; j++)
-                    if (cs[j] is MonoBehaviour mb && mb.live && mb.started && !mb.destroyed)
-                    {
-                        Handler h = Messages.Find(table, mb.GetType(), message);
-                        if (h is not null) Messages.Invoke(mb, h, null);
-                    }
+                for (int j = 0; j < m && j < cs.Count; j++) yield return cs[j];
             }
+        }
+
+        static void Broadcast(string message)
+        {
+            Dictionary<Type, Handler> table = Messages.Table(message);
+            foreach (Component c in FrameComponents())
+                if (c is MonoBehaviour mb && mb.live && mb.started && !mb.destroyed)
+                {
+                    Handler h = Messages.Find(table, mb.GetType(), message);
+                    if (h is not null) Messages.Invoke(mb, h, null);
+                }
         }
 
         static void RunStarts()
         {
-            int n = objects.Count;
-            for (int i = 0; i < n; i++)
-            {
-                GameObject go = objects[i];
-                if (go.destroyed || !go.activeInHierarchy) continue;
-                List<Component> cs = go.components;
-                int m = cs.Count;
-                for (int j = 0; j < m && j < cs.Count; j++)
-                    if (cs[j] is MonoBehaviour mb && mb.live && !mb.started && !mb.destroyed)
-                    {
-                        mb.started = true;
-                        Messages.Call(mb, "Start");
-                    }
-            }
+            foreach (Component c in FrameComponents())
+                if (c is MonoBehaviour mb && mb.live && !mb.started && !mb.destroyed)
+                {
+                    mb.started = true;
+                    Messages.Call(mb, "Start");
+                }
         }
 
         static void EngineUpdates()
         {
-            int n = objects.Count;
-            for (int i = 0; i < n; i++)
-            {
-                GameObject go = objects[i];
-                if (go.destroyed || !go.activeInHierarchy) continue;
-                List<Component> cs = go.components;
-                int m = cs.Count;
-                for (int j = 0; j < m && j < cs.Count; j++)
-                {
-                    Component c = cs[j];
-                    if (c.awoken && !c.destroyed && c is not MonoBehaviour && (c is not Behaviour b || b.live))
-                        Guard(c.EngineUpdate);
-                }
-            }
+            foreach (Component c in FrameComponents())
+                if (c.awoken && !c.destroyed && c is not MonoBehaviour && (c is not Behaviour b || b.live)) Guard(c.EngineUpdate);
         }
 
         internal static void Wake(Component c)
         {
             if (c.awoken) return;
             c.awoken = true;
-            Guard(c.EngineAwake);
             if (c is MonoBehaviour mb) Messages.Call(mb, "Awake");
             if (c is Behaviour b && b.enabledField && !b.live && !b.destroyed && b.gameObject.activeInHierarchy) Enable(b);
         }
@@ -200,14 +183,12 @@ namespace UnityEngine
         internal static void Enable(Behaviour b)
         {
             b.live = true;
-            Guard(b.EngineEnable);
             if (b is MonoBehaviour mb) Messages.Call(mb, "OnEnable");
         }
 
         internal static void Disable(Behaviour b)
         {
             b.live = false;
-            Guard(b.EngineDisable);
             if (b is MonoBehaviour mb) Messages.Call(mb, "OnDisable");
         }
 
@@ -235,16 +216,14 @@ namespace UnityEngine
             foreach (Transform child in go.transform.children.ToArray()) Deactivate(child.gameObject);
         }
 
-        internal static void QueueDestroy(Object obj, float delay) => destroyQueue.Add((obj, delay > 0f ? Time.timeD + delay : double.NegativeInfinity));
+        internal static void QueueDestroy(Object obj) => destroyQueue.Add(obj);
 
         static void ProcessDestroys()
         {
-            while (true)
+            while (destroyQueue.Count > 0)
             {
-                int i = destroyQueue.FindIndex(e => e.due <= Time.timeD + 1e-7);
-                if (i < 0) break;
-                Object o = destroyQueue[i].obj;
-                destroyQueue.RemoveAt(i);
+                Object o = destroyQueue[0];
+                destroyQueue.RemoveAt(0);
                 DestroyNow(o);
             }
             objects.RemoveAll(g => g.destroyed);
@@ -286,11 +265,7 @@ namespace UnityEngine
         static void EndComponent(Component c)
         {
             if (c.destroyed) return;
-            if (c.awoken)
-            {
-                Guard(c.EngineDestroy);
-                if (c is MonoBehaviour mb) Messages.Call(mb, "OnDestroy");
-            }
+            if (c.awoken && c is MonoBehaviour mb) Messages.Call(mb, "OnDestroy");
             c.destroyed = true;
         }
 
@@ -325,7 +300,7 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToArray())
                 if (!go.destroyed && go.transform.parentT is null && !go.dontDestroy) DestroyNow(go);
             objects.RemoveAll(g => g.destroyed);
-            destroyQueue.RemoveAll(e => e.obj.destroyed);
+            destroyQueue.RemoveAll(o => o.destroyed);
             SceneManager.active = new Scene(name);
             Console.WriteLine("scene " + name);
             building = true;
@@ -337,23 +312,21 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime : YieldInstruction
+    public sealed class WaitForSecondsRealtime
     {
         internal readonly float seconds;
         public WaitForSecondsRealtime(float time) { seconds = time; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal const int Frames = 3;
         internal string scene;
@@ -361,18 +334,17 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal IEnumerator root;
-        internal string methodName;
         internal bool done;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         object waitFor;
         int readyFrame;
         double until;
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine is null)
             {
@@ -384,7 +356,7 @@ namespace UnityEngine
                 Console.WriteLine("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            var c = new Coroutine { owner = owner, root = routine };
             c.stack.Push(routine);
             Runtime.coroutines.Add(c);
             c.Step();
@@ -464,7 +436,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
         public static float time => (float)(inFixed ? fixedTimeD : timeD);
         public static int frameCount { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime => 0.02f;
         public static float timeScale { get; set; } = 1f;
 
         internal static void Reset()
@@ -474,7 +446,6 @@ namespace UnityEngine
             inFixed = false;
             unscaledDeltaTime = 0f;
             frameCount = 0;
-            fixedDeltaTime = 0.02f;
             timeScale = 1f;
         }
     }
@@ -487,7 +458,6 @@ namespace UnityEngine
         // Setting it loads that file (if it exists); every change is written back to it.
         public static string FilePath
         {
-            get => filePath;
             set
             {
                 filePath = value;
@@ -505,7 +475,7 @@ namespace UnityEngine
 
         public static IEnumerable<KeyValuePair<string, object>> Entries() => new List<KeyValuePair<string, object>>(values);
 
-        public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
+        public static int GetInt(string key) => values.TryGetValue(key, out object v) && v is int i ? i : 0;
         public static void SetInt(string key, int value) { values[key] = value; Write(); }
         public static void SetFloat(string key, float value) { values[key] = value; Write(); }
         public static bool HasKey(string key) => values.ContainsKey(key);
@@ -579,7 +549,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Escape = 27, RightShift = 303, LeftShift = 304 }
+    public enum KeyCode { Escape = 27, RightShift = 303, LeftShift = 304 }
 
     public static class Input
     {
@@ -683,7 +653,7 @@ namespace UnityEngine
     {
         public TextAnchor alignment { get; set; }
         public int fontSize { get; set; }
-        public GUIStyleState normal { get; set; } = new GUIStyleState();
+        public GUIStyleState normal { get; } = new GUIStyleState();
     }
 
     public static class GUI

@@ -1,5 +1,4 @@
 // Stand-in for the game engine's UI types: a plain replacement written for these scripts, not the engine.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,7 +17,7 @@ namespace UnityEngine.UI
         public virtual Color color { get; set; } = Color.white;
         public bool raycastTarget { get; set; } = true;
         Material mat;
-        public Material material { get => mat ??= new Material(); set => mat = value; }
+        public Material material => mat ??= new Material();
     }
 
     public class Image : Graphic
@@ -36,23 +35,18 @@ namespace UnityEngine.UI
         public string text { get; set; } = "";
     }
 
-    public class Selectable : Behaviour
+    public class Button : Behaviour
     {
         public bool interactable { get; set; } = true;
         public bool IsInteractable() => interactable && enabled;
     }
-
-    public class Button : Selectable { }
 
     public class GridLayoutGroup : Behaviour { }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public struct RaycastResult
-    {
-        public GameObject gameObject { get; set; }
-    }
+    public struct RaycastResult { }
 
     public class PointerEventData
     {
@@ -87,7 +81,7 @@ namespace UnityEngine.EventSystems
                 Rect r = rt.rect;
                 Vector3 s = rt.lossyScale, p = rt.position;
                 if (new Rect(p.x + r.x * s.x, p.y + r.y * s.y, r.width * s.x, r.height * s.y).Contains(eventData.position))
-                    raycastResults.Add(new RaycastResult { gameObject = go });
+                    raycastResults.Add(new RaycastResult());
             }
         }
     }
@@ -98,6 +92,6 @@ namespace TMPro
     public class TextMeshPro : UnityEngine.UI.Graphic
     {
         public string text { get; set; } = "";
-        public float alpha { get => color.a; set { UnityEngine.Color c = color; c.a = value; color = c; } }
+        public float alpha { set { UnityEngine.Color c = color; c.a = value; color = c; } }
     }
 }
