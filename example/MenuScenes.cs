@@ -40,8 +40,14 @@ public static class MenuScenes
 
 		m.canvasGroupArch = Build.Obj("canvasGroupArch", all, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
 		m.rectCanvasGroupArchMiddles = new RectTransform[3];
+		// Panels past the first wait one screen width to the right, where the slide parks them: the
+		// camera's height (its rect as aspectCamera will set it) times 9/16.
+		float width = 2f * cam.GetComponent<Camera>().orthographicSize * Mathf.Min(1f, Screen.width / (float)Screen.height * 2220f / 1080f) * engineMenu.RATIOSCREENS7;
 		for (int i = 0; i < 3; i++)
+		{
 			m.rectCanvasGroupArchMiddles[i] = (RectTransform)Build.Obj("arch" + i, m.canvasGroupArch.transform, typeof(RectTransform)).transform;
+			m.rectCanvasGroupArchMiddles[i].position = new Vector3(i == 0 ? 0f : width, 0f, 0f);
+		}
 		m.txtBtVideoEnd1 = Bonus(1, m.rectCanvasGroupArchMiddles[0], out m.tBtVideoEnd1);
 		m.txtBtVideoEnd2 = Bonus(2, m.rectCanvasGroupArchMiddles[1], out m.tBtVideoEnd2);
 		m.txtBtVideoEnd3 = Bonus(3, m.rectCanvasGroupArchMiddles[2], out m.tBtVideoEnd3);
@@ -95,18 +101,27 @@ public static class MenuScenes
 		d.sprOff = new Sprite[5];
 		d.sprSelected = new Sprite[5];
 		d.audioSelectPerso = new AudioSource[5];
+		// Each skill's bars sit in its group that the info hides, its explanation in its info button.
+		string[] skills = { "Power", "Weight", "Gravity", "Resistance", "Parachute", "Maniability" };
 		d.tCanvasGrSkillsUnder = new CanvasGroup[6];
+		for (int i = 0; i < 6; i++)
+			d.tCanvasGrSkillsUnder[i] = Build.Obj("tCanvasGrSkillsUnder" + i, panel.transform, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
 		foreach (FieldInfo f in typeof(EngineDialogShipChoice2).GetFields())
 			if (f.FieldType == typeof(Transform[]) && f.GetValue(d) == null)
 			{
+				int skill = System.Array.IndexOf(skills, f.Name.Replace("skills", ""));
+				Transform under = skill >= 0 ? d.tCanvasGrSkillsUnder[skill].transform : panel.transform;
 				Transform[] a = new Transform[f.Name.StartsWith("tBtSkills") ? 6 : 5];
 				for (int i = 0; i < a.Length; i++)
-					a[i] = Build.Obj(f.Name + i, panel.transform, typeof(Image)).transform;
+					a[i] = Build.Obj(f.Name + i, under, typeof(Image)).transform;
 				f.SetValue(d, a);
 				if (f.Name == "tBtSkillsInfo")
 					foreach (Transform t in a)
 						t.gameObject.SetActive(false);
 			}
+		for (int i = 0; i < 6; i++)
+			typeof(EngineDialogShipChoice2).GetField("txt" + skills[i] + "SkillInfo").SetValue(d,
+				Build.Obj("txt" + skills[i] + "SkillInfo", d.tBtSkillsInfo[i], typeof(Text)).GetComponent<Text>());
 		d.grPleaseWaitLoading = Build.Obj("grPleaseWaitLoading", panel.transform, typeof(CanvasGroup)).GetComponent<CanvasGroup>();
 		d.tBtPleaseWaitLoading = Build.Obj("tBtPleaseWaitLoading", d.grPleaseWaitLoading.transform, typeof(Text)).transform;
 		d.txtTipOfTherDay = Build.Obj("txtTipOfTherDay", d.grPleaseWaitLoading.transform, typeof(Text)).GetComponent<Text>();

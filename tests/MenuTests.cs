@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // Issue 6: splash screen and main menu, played through the example's commands.
@@ -96,8 +97,13 @@ public class MenuTests
 		Assert.Contains("currentLevel = 0", reset);
 		Assert.Contains("tBtVideoEnd1/Button.interactable = False", reset);
 		Play.Do("wait 1.5");
+		// Only the shown bonus panel stands at x 0, before and after each slide.
+		string[] arches = { "get arch0/RectTransform.position", "get arch1/RectTransform.position", "get arch2/RectTransform.position" };
+		Assert.Equal(1, Regex.Matches(Play.Do(arches), @"\(0\.00,").Count);
 		Assert.Equal("engineMenu.archMiddle0Position = 2\n", Play.Do("tap engineMenu.btRightArch", "get engineMenu.archMiddle0Position"));
-		Assert.Equal("engineMenu.archMiddle0Position = 0\n", Play.Do("wait 1.1", "tap engineMenu.btLeftArch", "get engineMenu.archMiddle0Position"));
+		Assert.Matches(@"arch0\S* = \(-5\.62,.*\n.* = \(5\.62,.*\n.* = \(0\.00,", Play.Do(arches.Prepend("wait 1.1").ToArray()));
+		Assert.Equal("engineMenu.archMiddle0Position = 0\n", Play.Do("tap engineMenu.btLeftArch", "get engineMenu.archMiddle0Position"));
+		Assert.Equal(1, Regex.Matches(Play.Do(arches.Prepend("wait 1.1").ToArray()), @"\(0\.00,").Count);
 	}
 
 	[Fact]

@@ -80,13 +80,15 @@ public class ShipSelectionTests
 	public void SkillInfoReplacesThatSkillsBarsAndBack()
 	{
 		Open("1");
-		string info = Play.Do("tap EngineDialogShipChoice2.btSelectSkillNoInfo 2", "show");
-		Assert.Contains("tBtSkillsInfo2", info);
-		Assert.DoesNotContain("tBtSkillsNoInfo2", info);
-		Assert.Contains("tCanvasGrSkillsUnder2 CanvasGroup alpha 0", info);
-		string back = Play.Do("tap EngineDialogShipChoice2.btSelectSkillInfo 2", "show");
-		Assert.DoesNotContain("tBtSkillsInfo2", back);
-		Assert.Contains("tCanvasGrSkillsUnder2 CanvasGroup alpha 1", back);
+		string info = Play.Do("tap EngineDialogShipChoice2.btSelectSkillNoInfo 0", "show", "get skillsPower0/Transform.parent");
+		Assert.Contains("txtPowerSkillInfo Text \"The more", info);
+		Assert.DoesNotContain("txtWeightSkillInfo", info);
+		Assert.DoesNotContain("tBtSkillsNoInfo0", info);
+		Assert.Contains("tCanvasGrSkillsUnder0 CanvasGroup alpha 0", info);
+		Assert.Contains("skillsPower0/Transform.parent = tCanvasGrSkillsUnder0", info);
+		string back = Play.Do("tap EngineDialogShipChoice2.btSelectSkillInfo 0", "show");
+		Assert.DoesNotContain("txtPowerSkillInfo", back);
+		Assert.Contains("tCanvasGrSkillsUnder0 CanvasGroup alpha 1", back);
 	}
 
 	[Fact]
