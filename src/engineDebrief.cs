@@ -153,7 +153,7 @@ public class engineDebrief : MonoBehaviour {
 		// level 28 it stays hidden.
 		if( currentLevel<=28){
 			
-			if (PlayerPrefs.GetInt("btLevel" + (currentLevel+1).ToString ()) == 1){
+			if (PlayerPrefs.GetInt("btLevel" + Mathf.Min(30,(currentLevel+2)).ToString ()) == 1){
 				
 				btNext.gameObject.GetComponent<btFlick>().bInteractable=true;
 				btNext.gameObject.GetComponent<btFlick>().enabled=true;
@@ -864,7 +864,7 @@ public class engineDebrief : MonoBehaviour {
 		// ones were earned.
 		if(bMedal1){
 			
-			PlayerPrefs.SetInt("btLevel" + (currentLevel+1).ToString (),1);
+			PlayerPrefs.SetInt("btLevel" + Mathf.Min(30,(currentLevel+2)).ToString (),1);
 			PlayerPrefs.SetInt("btLevel" + (currentLevel+1).ToString ()+"Medal1",1);
 			
 			if( currentLevel<=28){

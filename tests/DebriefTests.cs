@@ -44,13 +44,17 @@ public class DebriefTests
 	}
 
 	[Fact]
-	public void ResultKeepsTheScoreAndMedalOneShowsTheNextButton()
+	public void ResultKeepsTheScoreAndMedalOneUnlocksTheFollowingLevel()
 	{
+		// Level 3, unlocked as it was picked from the menu, failed: the following level stays locked, no next.
+		Debrief(2, "btLevel3 1", "TOTAL_HUMAN2 1");
+		Assert.DoesNotContain("btNext", Play.Do("wait 15", "show"));
+		Assert.False(Get<engineDebrief>("Canvas").btNext.interactable);
 		Debrief(2, "TOTAL_HUMAN2 3");
 		Assert.DoesNotContain("btNext", Play.Do("show"));
 		string end = Play.Do("wait 6", "prefs", "show");
 		Assert.Contains("scoreTotal2 = 100", end);
-		Assert.Contains("btLevel3 = 1", end);
+		Assert.Contains("btLevel4 = 1", end);
 		Assert.Contains("btLevel3Medal1 = 1", end);
 		Assert.DoesNotContain("btLevel3Medal2", end);
 		Assert.Contains("btNext Image", end);
@@ -106,13 +110,13 @@ public class DebriefTests
 		Assert.True(Get<CanvasGroup>("grSelectShip").alpha == 1f && GameObject.Find("grDebrief") == null);
 		Assert.Contains("txtTipOfTherDay Text \"Mind the moving rocks", Play.Do("tap engineDebrief.btNextLevel", "show"));
 		Assert.Contains("scene JMcFloyd2.0", Play.Do("wait 1.2"));
-		// Only gotoMainMenuFromDebrief, after medal 1, also unlocks the level after next (keys count from 1).
+		// Medal 1 on level 3 leaves level 4 unlocked (keys count from 1), whatever the way out.
 		foreach (string leave in new[] { "gotoMainMenuFromDebrief", "gotoMainMenuFromInGame", "btMainMenu" })
 		{
 			Debrief(2, "TOTAL_HUMAN2 3");
-			string menu = Play.Do("wait 5", "tap engineDebrief." + leave, "prefs");
+			string menu = Play.Do("wait 6", "tap engineDebrief." + leave, "wait 5", "get btLevel4/Button.interactable");
 			Assert.Contains("scene JMcFloyd_Menu_2.0", menu);
-			Assert.Equal(leave == "gotoMainMenuFromDebrief", menu.Contains("btLevel4 = 1"));
+			Assert.Contains("btLevel4/Button.interactable = True", menu);
 		}
 		Debrief(2, "TOTAL_HUMAN2 3");
 		Play.Do("wait 5", "tap engineDebrief.gotoRePlayFromDebrief");

@@ -99,11 +99,11 @@ public class MenuTests
 		Play.Do("wait 1.5");
 		// Only the shown bonus panel stands at x 0, before and after each slide.
 		string[] arches = { "get arch0/RectTransform.position", "get arch1/RectTransform.position", "get arch2/RectTransform.position" };
-		Assert.Equal(1, Regex.Matches(Play.Do(arches), @"\(0\.00,").Count);
+		Assert.Single(Regex.Matches(Play.Do(arches), @"\(0\.00,"));
 		Assert.Equal("engineMenu.archMiddle0Position = 2\n", Play.Do("tap engineMenu.btRightArch", "get engineMenu.archMiddle0Position"));
 		Assert.Matches(@"arch0\S* = \(-5\.62,.*\n.* = \(5\.62,.*\n.* = \(0\.00,", Play.Do(arches.Prepend("wait 1.1").ToArray()));
 		Assert.Equal("engineMenu.archMiddle0Position = 0\n", Play.Do("tap engineMenu.btLeftArch", "get engineMenu.archMiddle0Position"));
-		Assert.Equal(1, Regex.Matches(Play.Do(arches.Prepend("wait 1.1").ToArray()), @"\(0\.00,").Count);
+		Assert.Single(Regex.Matches(Play.Do(arches.Prepend("wait 1.1").ToArray()), @"\(0\.00,"));
 	}
 
 	[Fact]
