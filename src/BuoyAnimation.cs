@@ -18,13 +18,20 @@ public class BuoyAnimation: MonoBehaviour
     float oldEval;
     private void OnEnable()
     {
-        oldEval = -1f;
+        oldEval = animBuoy.Evaluate(0f);
         idSpr = 0; percentSpr = 0f;
         img = this.gameObject.GetComponent<Image>();
         img.sprite = sprs[idSpr];
         rectT = this.gameObject.GetComponent<RectTransform>();
         StopAllCoroutines();
         StartCoroutine(Buoy());
+    }
+
+    private void OnDisable()
+    {
+        // Gives back the offset added since the enable, so the next enable starts from the same
+        // pivot.
+        rectT.pivot = new Vector2(rectT.pivot.x, rectT.pivot.y - (oldEval - animBuoy.Evaluate(0f)));
     }
 
     IEnumerator Buoy()

@@ -281,6 +281,7 @@ public class EngineDialogShipChoice2 : MonoBehaviour {
 		audioMixerVolumeTargetSpeed = 2.05f;
 		if (audioLevelMusic != null) {
 			audioLevelMusic.outputAudioMixerGroup.audioMixer.SetFloat("volumeMusicParam", Mathf.Min(audioMixerVolumeFromPauseMUSIC, audioMixerVolume));
+			audioLevelMusic.outputAudioMixerGroup.audioMixer.SetFloat("volumeFXParam", Mathf.Min(audioMixerVolumeFromPauseFX, audioMixerVolume));
 		}
 
 	}
@@ -292,6 +293,7 @@ public class EngineDialogShipChoice2 : MonoBehaviour {
 			audioMixerVolume = Mathf.Lerp(audioMixerVolume, audioMixerVolumeTarget, Time.deltaTime * audioMixerVolumeTargetSpeed);
 			if (audioLevelMusic != null) {
 				audioLevelMusic.outputAudioMixerGroup.audioMixer.SetFloat("volumeMusicParam", Mathf.Min(audioMixerVolumeFromPauseMUSIC, audioMixerVolume));
+				audioLevelMusic.outputAudioMixerGroup.audioMixer.SetFloat("volumeFXParam", Mathf.Min(audioMixerVolumeFromPauseFX, audioMixerVolume));
 			}
 		} 
 	}

@@ -21,9 +21,8 @@ public class FadeInGame : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // laps is clamped to exactly 0 here, so the else branch is reached only on a later frame
-        // once laps has gone below zero.
-        if (laps >= 0f)
+        // laps is clamped to exactly 0 here, so the else branch is reached on the next frame.
+        if (laps > 0f)
         {
             laps -= Time.deltaTime;
             if (laps < 0f)

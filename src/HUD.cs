@@ -196,9 +196,8 @@ public class HUD : MonoBehaviour
 
     public void Hide()
     {
-        // The hide curve at 1 is already 2560, so the panel jumps off-screen right away. percentY
-        // 0 only reruns the slide from there.
-        gameObject.transform.localPosition = new Vector3(gameObject.transform.localPosition.x, animSlideHide.Evaluate(1f), 0f);
+        // Starts the hide curve from its on-screen end (0); percentY 0 runs the slide out.
+        gameObject.transform.localPosition = new Vector3(gameObject.transform.localPosition.x, animSlideHide.Evaluate(0f), 0f);
         percentY = 0f;
         percentAlphaTargetAll = 0f;
         percentAlphaTargetBKGquit = 0f;

@@ -972,9 +972,8 @@ public class Human2 : MonoBehaviour
         ifl = Mathf.CeilToInt((float)fluid.GridWidth * (gameObject.transform.position.x 
             - tLimitDownLeft.position.x)
             / ((tLimitUpRight.position.x - tLimitDownLeft.position.x))) + 2;
-        // Nudges the column by up to two cells. Below NX/2 it adds, above NX/2 it subtracts. The
-        // inner test after subtracting compares against NX/4, so any column above NX/2 also loses
-        // the second cell.
+        // Nudges the column by up to two cells toward the middle: one in the inner quarters, two in
+        // the outer ones.
         if( ifl < fluid.GridWidth / 2 )
         {
             ifl += 1;
@@ -986,7 +985,7 @@ public class Human2 : MonoBehaviour
         else if( ifl > fluid.GridWidth / 2 )
         {
             ifl -= 1;
-            if (ifl > fluid.GridWidth / 4)
+            if (ifl > fluid.GridWidth * 3 / 4)
             {
                 ifl -= 1;
             }
@@ -1269,8 +1268,8 @@ public class Human2 : MonoBehaviour
                         if (animator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1f)
                         {
                             // After the help pose the zombie turns away and walks on.
-                            interactBetweenHumans( false );
                             resetAllSetOne(triggerZWalkHash);
+                            interactBetweenHumans( false );
                         }
                     }
                 }
@@ -1594,7 +1593,7 @@ public class Human2 : MonoBehaviour
                         _nbHuman2Zombified += 1;
                         audioBiteZombie.PlayScheduled(0.0f);
                         // The splat sound is scheduled one second ahead, after the bite.
-                        audioSprotchHuman.PlayScheduled(1.0f);
+                        audioSprotchHuman.PlayScheduled(AudioSettings.dspTime + 1.0);
                         resetAllSetOne(triggerZDeathHash);
                     }
                 }
@@ -1678,7 +1677,7 @@ public class Human2 : MonoBehaviour
             ydiagmin = ydiagmax = gameObject.transform.position.y;
 
             // Landing faster than 50 down kills a human. Zombies die and still get their one
-            // revival. Animals survive and only take the platform bounds.
+            // revival. Animals survive, take the platform bounds and land as below.
             if (oldR2D2Vely < LIMIT_SPROTCH && bPickable)
             {
                 if (!bAnimal)
@@ -1783,7 +1782,8 @@ public class Human2 : MonoBehaviour
                         }
                     }
                 }
-                return;
+                if (!bAnimal)
+                    return;
             }
 
             // Characters already on the ground ignore new platform contacts, so their walk range
@@ -1925,7 +1925,7 @@ public class Human2 : MonoBehaviour
                     if( bZ )
                     {
                         _nbHuman2ZC += 1;
-                        audioYeah.pitch = Random.Range( 0.9f, 1.1f );
+                        audioYeahZombified.pitch = Random.Range( 0.9f, 1.1f );
                         audioYeahZombified.PlayScheduled( 0.0f );
                         resetAllSetOne(triggerZCatchUpHash);
 

@@ -33,7 +33,7 @@ public class buoyJauge : MonoBehaviour
        
         percentTopFluidInfluence = 0.01f;
         speedDetach = Random.Range(1f, 1.2f);
-        StopCoroutine(Buoy());
+        StopAllCoroutines();
         StartCoroutine(Buoy());
     }
  

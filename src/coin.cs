@@ -47,7 +47,7 @@ public class coin : MonoBehaviour
         if (xx > (fluid.GridWidth / 2))
         {
             xx -= 1;
-            if (xx > (fluid.GridWidth / 4))
+            if (xx > (fluid.GridWidth * 3 / 4))
                 xx -= 1;
         }
         int yy = Mathf.CeilToInt(fluid.GridHeight * (gameObject.transform.position.y - tLimitDownLeft.position.y) / (tLimitUpRight.position.y - tLimitDownLeft.position.y)) - 1;

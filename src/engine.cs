@@ -1210,8 +1210,8 @@ public class engine : MonoBehaviour
 				}
 			}
 			float num6 = (float)(lvlNbHomme * (int)SCORE_HUMAN + lvlNbAnimPas * (int)SCORE_ANIMAL + lvlNbHommeZombie * (int)SCORE_ZOMBIESPROTCH + lvlNbCoinGold * (int)SCORE_GOLDCOIN + lvlNbCoinSilver * (int)SCORE_GOLDCOIN + (int)scoreTimeInSec + (int)SCORE_NO_DAMAGE + (int)SCORE_NO_LANDING);
-			// Writes 3000 for this level on every init.
-			PlayerPrefs.SetInt("MAX" + currentLevel, 3000);
+			// The highest score this level can give.
+			PlayerPrefs.SetInt("MAX" + currentLevel, (int)num6);
 			if (currentLevel == 0)
 			{
 				Camera.main.GetComponent<FollowCamera>().maxCamY = 0f;
@@ -1696,8 +1696,8 @@ public class engine : MonoBehaviour
 		grBtPause.gameObject.SetActive(value: true);
 		grBtConfirmReplay.gameObject.SetActive(value: false);
 		grBtConfirmMainMenu.gameObject.SetActive(value: false);
-		// Unlike the replay cancel, this also sets the overall alpha to 0.7.
-		hudPause.percentAlphaTargetAll = 0.7f;
+		// Like the replay cancel, this restores the full pause layout.
+		hudPause.percentAlphaTargetAll = 1f;
 		hudPause.percentAlphaTargetBKGquit = 0.7f;
 		audioBtCancel.Play();
 	}

@@ -671,6 +671,8 @@ public class engineDebrief : MonoBehaviour {
 			float currentCount = 0;
 			
 			float scoreTotalREF=scoreTotal;
+			
+			oldCount = 0; 
 
 			while (lapssecs>0){
 				
@@ -690,8 +692,7 @@ public class engineDebrief : MonoBehaviour {
 				ChkMedalsAndAdjustFluid();
 				txtScoreTotal.text="<color=#FE0072><size=150>"+scoreTotal.ToString("F0")+"</size> <size=60>pts</size></color>";
 				
-				// oldCount is not reset in this section, so it carries over from the last section
-				// that ran. The malus blip plays only once the count passes that value.
+				// The malus blip plays each time the count passes a whole zombie.
 				if(oldCount<(int)Mathf.Ceil(currentCount)){
 					oldCount=(int)Mathf.Ceil(currentCount);
 					

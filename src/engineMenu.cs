@@ -311,7 +311,7 @@ public class engineMenu : MonoBehaviour
                     }
 
                     fsm = FSM_MENU.INIT;
-                    StartCoroutine(FadeFromTo(canvasGroupStartScreen, 1f, 0f));
+                    StartCoroutine(FadeFromTo(canvasGroupStartScreen, 0f, 1f));
                 }
                 return;
 

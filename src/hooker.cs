@@ -41,8 +41,8 @@ public class hooker : MonoBehaviour
     {
         if (bSleep || bGrabbing) return;
         // Each 3.75 degrees of z rotation selects a sprite index, centred at 3 and clamped to
-        // 0..6. Angles near 360 therefore clamp to 6.
-        int TargetAngle = Mathf.Clamp(3 + Mathf.RoundToInt(gameObject.transform.eulerAngles.z / 3.75f), 0, 6);
+        // 0..6. Angles near 360 are read as small negative ones.
+        int TargetAngle = Mathf.Clamp(3 + Mathf.RoundToInt(Mathf.DeltaAngle(0f, gameObject.transform.eulerAngles.z) / 3.75f), 0, 6);
         // Exactly one sprite stays active; Grapin must hold at least 7 entries, or some angles
         // show none.
         for (int i = 0; i != Grapin.Length; i++)//change les sprites

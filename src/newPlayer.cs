@@ -150,10 +150,12 @@ public class newPlayer : MonoBehaviour {
                 lapsBlink = 0;
                 _bScooping = false;
                 _bCrashing = false;
-                // Only the currently shown frame is reset; a frame that changed during the blink
-                // keeps its tint.
-                mats[rotZValue].SetColor("_Color", new Color(1f, 1, 1f, 1f));
-                mats[rotZValue].SetFloat("_Intensity", 1f);
+                // Every frame is reset, as the shown one may have changed during the blink.
+                for (int i = 0; i <= mats.Length - 1; i++)
+                {
+                    mats[i].SetColor("_Color", new Color(1f, 1, 1f, 1f));
+                    mats[i].SetFloat("_Intensity", 1f);
+                }
                 lapsFreqBlink = 0;
             }
         }
@@ -391,7 +393,7 @@ public class newPlayer : MonoBehaviour {
                 v3Velocity = new Vector3(0, v3Velocity.y);
                 // The craft drifts toward x = 0 while losing; the horizontal speed was zeroed
                 // above.
-                v3BodyPosition = Vector3.Lerp(v3BodyPosition, new Vector3(0, v3BodyPosition.y, v3BodyPosition.z), Time.fixedDeltaTime);
+                v3Position = v3BodyPosition = Vector3.Lerp(v3BodyPosition, new Vector3(0, v3BodyPosition.y, v3BodyPosition.z), Time.fixedDeltaTime);
                 yes = true;
                 yesPositionChoc = true;
             }
@@ -567,12 +569,10 @@ public class newPlayer : MonoBehaviour {
                 CameraShake.Shake(percentChoc * (witnessChoc / VALUELIMITFORCRASH), 2f);
                 // sound
                 audioShipHit.PlayScheduled(0);
-                eng._CptNbHits++;
                 lapsBlink = TIMELAPSBLINKCRASH;
                 lapsBlinkSpeed = TIMELAPSBLINKCRASHSPEED;
-                // The squared speed is clamped to maxSpeed, not its square; with maxSpeed 800 any
-                // speed above about 28.3 gives 1.
-                _percentEject = Mathf.Clamp(r2d2.velocity.sqrMagnitude, 0f, this.maxSpeed) / this.maxSpeed;
+                // Squared speed as a 0 to 1 fraction of the squared maxSpeed.
+                _percentEject = Mathf.Clamp(r2d2.velocity.sqrMagnitude, 0f, maxSqrSpeed) / maxSqrSpeed;
 
                 EjectAll();
             }

@@ -25,6 +25,12 @@ public class pulseText : MonoBehaviour
 		StartCoroutine (Pulse ());
 	}
 
+	// The base scale comes back, so the next enable does not take a pulsed scale as its base.
+	void OnDisable ()
+	{
+		gameObject.transform.localScale = oldScale;
+	}
+
 	IEnumerator Pulse ()
 	{
 		float percent = 0;

@@ -183,8 +183,8 @@ public class useFluid : MonoBehaviour
 
                 // Maps world x between tPosMin and tPosMax onto 0..GridWidth. For example,
                 // GridWidth 64 and x halfway gives 32. Cells left of the middle then move right by
-                // one, or two in the left quarter. Cells right of the middle move left by two,
-                // since any cell past half is also past a quarter.
+                // one, or two in the left quarter. Cells right of the middle move left by one, or
+                // two in the right quarter.
                 CellX = Mathf.CeilToInt(GridWidth * (pos.x - tPosMin.position.x) / (tPosMax.position.x - tPosMin.position.x));
                 if (CellX < GridWidth / 2)
                 {
@@ -194,7 +194,7 @@ public class useFluid : MonoBehaviour
                 else if (CellX > GridWidth / 2)
                 {
                     CellX--;
-                    if (CellX > GridWidth / 4) CellX--;
+                    if (CellX > GridWidth * 3 / 4) CellX--;
                 }
                 // The minus one turns the rounded-up value into a 0-based row. The enemy mapping
                 // has no such offset.

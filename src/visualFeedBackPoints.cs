@@ -17,10 +17,11 @@ public class visualFeedBackPoints : MonoBehaviour
 
     /// <summary>
     /// Shared by every popup. Each new one waits 0.075 s longer than those still alive and gives
-    /// the time back when it is destroyed, so simultaneous popups appear one after another.
+    /// the time back when it ends or is disabled, so simultaneous popups appear one after another.
     /// </summary>
     public static float _waitNext;
     public float myWaitNext;
+    bool bWaitTaken;
     private void OnEnable()
     {
         tmpValue = this.gameObject.GetComponent<TextMeshPro>();
@@ -39,6 +40,7 @@ public class visualFeedBackPoints : MonoBehaviour
         if (value >20) bonusZoom = 2f;
         myWaitNext = _waitNext;
         _waitNext += 0.075f;
+        bWaitTaken = true;
         yield return new WaitForSeconds(myWaitNext);
         tmpValue.text = value.ToString();
         // Zero counts as not positive: it is shown in red with no plus sign.
@@ -50,9 +52,9 @@ public class visualFeedBackPoints : MonoBehaviour
         else
         {
             tmpValue.color = Color.red;
-            if (bTime)
-            tmpValue.text = tmpValue.text + " sec";
         }
+        if (bTime)
+            tmpValue.text = tmpValue.text + " sec";
 
         tmpValue.alpha = 1f;
 
@@ -88,7 +90,15 @@ public class visualFeedBackPoints : MonoBehaviour
 
         tmpValue.alpha = 0f;
         _waitNext -= 0.075f;
+        bWaitTaken = false;
         Destroy(this.gameObject);
+    }
+
+    private void OnDisable()
+    {
+        if (bWaitTaken)
+            _waitNext -= 0.075f;
+        bWaitTaken = false;
     }
 
 }

@@ -46,6 +46,8 @@ public class GameTests
 			e.lvlNbCoinGold, e.lvlNbCoinSilver, e.lvlNbRock1, e.lvlNbRock2, e.lvlNbRock3, e.lvlNbGround });
 		Assert.Equal(new[] { 4, 1, 1, 1, 3, 1 }, new[] { "Human", "Animal", "CoinGold", "HookInLevel", "Rock1", "Rock2" }.Select(n => Clones(n).Length));
 		Assert.Equal(335f, Camera.main.GetComponent<FollowCamera>().maxCamY);
+		// The best score the level can give: 3 humans, the cow, the zombie, 2 coins, 90 s and both bonuses.
+		Assert.Contains("MAX2 = 247\n", Play.Do("prefs"));
 		Assert.Equal("ready !", e.textTime2.text);
 		Assert.Equal(4, p.human2Picked.Length);
 		// "ready !" swells to 1.25 times its size and shrinks back over the 2 s.
@@ -103,7 +105,7 @@ public class GameTests
 		for (int i = 0; i < 200 && e._CptNbHits == 0; i++)
 			Play.Do("wait 0.02");
 		Assert.True(p.witnessChoc > p.valueLimitFromPercentChoc);
-		Assert.True(e._CptNbHits >= 2);
+		Assert.Equal(1, e._CptNbHits);
 		Assert.True(newPlayer._bCrashing);
 		Assert.Equal(Color.red, p.mats[3].colors[Shader.PropertyToID("_Color")]);
 		Assert.True(p.audioShipHit.isPlaying);

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -104,6 +105,18 @@ public class MenuTests
 		Assert.Matches(@"arch0\S* = \(-5\.62,.*\n.* = \(5\.62,.*\n.* = \(0\.00,", Play.Do(arches.Prepend("wait 1.1").ToArray()));
 		Assert.Equal("engineMenu.archMiddle0Position = 0\n", Play.Do("tap engineMenu.btLeftArch", "get engineMenu.archMiddle0Position"));
 		Assert.Single(Regex.Matches(Play.Do(arches.Prepend("wait 1.1").ToArray()), @"\(0\.00,"));
+	}
+
+	// While a video plays the start screen is faded out; a click ends it and fades the start screen back in.
+	[Fact]
+	public void AVideoHidesTheStartScreenUntilAClick()
+	{
+		Menu();
+		Runtime.AllObjects(true).Select(g => g.GetComponent<engineMenu>()).First(m => m != null).bPlayVideoRequested = true;
+		Assert.Contains("canvasGroupStartScreen CanvasGroup alpha 0", Play.Do("wait 2.5", "show", "get engineMenu.fsm"));
+		string back = Play.Do("press 540 960", "wait 0.1", "release", "wait 2.5", "show", "get engineMenu.fsm");
+		Assert.Contains("canvasGroupStartScreen CanvasGroup alpha 1", back);
+		Assert.Contains("engineMenu.fsm = SCREEN_START", back);
 	}
 
 	[Fact]

@@ -127,6 +127,16 @@ public class PartsTests
 		float[] bob = Enumerable.Range(0, 20).Select(i => float.Parse(Play.Do("wait 0.1", "get BuoyAnimation.oldEval").Split('\n')[0].Split(" = ")[1])).ToArray();
 		Assert.InRange(bob.Min(), 0f, 0.005f);
 		Assert.InRange(bob.Max(), 0.045f, 0.05f);
+		// Turned off mid-bob and on again, it gives its lift back and starts from there.
+		float Lift() => (float)typeof(BuoyAnimation).GetField("oldEval", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(b);
+		while (Lift() < 0.02f)
+			Play.Do("wait 0.1");
+		RectTransform rect = (RectTransform)b.transform;
+		float rest = rect.pivot.y - Lift();
+		b.gameObject.SetActive(false);
+		b.gameObject.SetActive(true);
+		Play.Do("wait 0.02");
+		Assert.InRange(rect.pivot.y, rest - 0.01f, rest + 0.01f);
 	}
 
 	// Loader prints the profile count and level 2's lines and hands its dialog to the engine, which types it

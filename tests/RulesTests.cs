@@ -61,11 +61,11 @@ public class RulesTests
 		Assert.True(h.bZ);
 		Assert.Equal(S.ZDeath, h.human2St);
 		Assert.Equal((1, 2), (Human2._nbHuman2Zombified, Human2._nbHuman2AloneInLevel));
-		Play.Do("wait 2.1");
+		Play.Do("wait 4.1");
 		Assert.Equal(S.ZWalk, h.human2St);
 		// The ship takes one aboard (-20 shown); the hook kills the other, who has had its revival.
 		newPlayer p = Ship;
-		Assert.Contains("\"-20\"", Put(p, h.transform.position + new Vector3(4, 0, 0)));
+		Assert.Contains("\"-20\"", Put(p, h.transform.position + new Vector3(-4, 0, 0)));
 		Assert.Equal((S.ZCatchUp, 1), (h.human2St, Human2._nbHuman2ZC));
 		p.GOWholeHook.SetActive(true);
 		p.transform.position = z.transform.position + new Vector3(0, 20, 0);
@@ -83,6 +83,9 @@ public class RulesTests
 		coin silver = All<coin>().Single(c => c.type == coin.cType.SILVER), gold = All<coin>().Single(c => c.type == coin.cType.GOLD);
 		Assert.Contains("ValueFeedback(Clone) TextMeshPro \"+1\"", Put(Ship, silver.transform.position, "wait 0.1"));
 		Assert.Equal((0, 1), (coin._nbGoldCatch, coin._nbSilverCatch));
+		// A popup put away before its end gives back its place in the queue.
+		GameObject.Find("ValueFeedback(Clone)").SetActive(false);
+		Assert.Equal(0f, visualFeedBackPoints._waitNext);
 		Assert.False(silver);
 		gold.bAI = true;
 		Vector3 at = gold.transform.position;
@@ -116,11 +119,11 @@ public class RulesTests
 			Play.Do("wait 0.02");
 		}
 		Assert.True(rb.velocity.y - before > 20);
-		// Its picture follows its angle.
+		// Its picture follows its angle, on either side: 8 degrees to the right (352) shows the second.
 		hooker hook = p.GOHooker.GetComponent<hooker>();
-		p.GOHooker.transform.eulerAngles = new Vector3(0, 0, 8);
+		p.GOHooker.transform.eulerAngles = new Vector3(0, 0, -8);
 		Play.Do("release", "fingers 0", "wait 0.02");
-		Assert.Equal(new[] { 5 }, Enumerable.Range(0, 7).Where(i => hook.Grapin[i].activeSelf));
+		Assert.Equal(new[] { 1 }, Enumerable.Range(0, 7).Where(i => hook.Grapin[i].activeSelf));
 		// Held over the animal, it grabs it: the animal hangs under it.
 		Human2 cow = Who(x => x.bAnimal);
 		p.transform.position = cow.transform.position + new Vector3(0, 9, 0);
@@ -129,6 +132,22 @@ public class RulesTests
 		Assert.Same(p.GOHooker.transform, cow.transform.parent);
 		Assert.Equal(-7f, cow.transform.localPosition.y, 3);
 		Assert.True(hook.bGrabbing);
+	}
+
+	// An animal that falls fast onto its platform lives: it lands there and walks along it.
+	[Fact]
+	public void AnAnimalFallingFastLandsOnItsPlatform()
+	{
+		Play.Start();
+		Play.Do("pref currentLevel 2", "scene JMcFloyd2.0", "wait 0.05");
+		Human2 cow = Who(x => x.bAnimal);
+		cow.transform.position += new Vector3(0, 200, 0);
+		Play.Do("wait 3");
+		Assert.Equal(S.LandFromFallFree, cow.human2St);
+		Assert.Equal((-31f, 19f), (cow.xmin, cow.xmax));
+		Assert.Equal(-345.5f, cow.transform.position.y, 1);
+		Play.Do("wait 1");
+		Assert.Equal(S.Run, cow.human2St);
 	}
 
 	[Fact]
@@ -172,6 +191,8 @@ public class RulesTests
 	{
 		Game();
 		engine e = All<engine>().Single();
+		// The black overlay has faded in and gone.
+		Assert.Null(GameObject.Find("FadeIn"));
 		Assert.Equal("01:29", Play.Do("wait 0.5") + e.textTime2.text);
 		Put(Ship, Low.transform.position + new Vector3(4, 0, 0));
 		e.scoreTimeInSec = 10.05f;
@@ -183,19 +204,20 @@ public class RulesTests
 		Assert.Equal(engine._GameSateFSM.Playing, engine._GameState);
 		Play.Do("wait 1");
 		Assert.Equal(engine._GameSateFSM.waitDebriefStart, engine._GameState);
-		// The picture pixelates and fades to black, the ship grows and rises, the music fades.
-		float y = Ship.transform.position.y;
+		// The picture pixelates and fades to black, the ship grows and rises toward the middle, the music fades.
+		Vector3 at = Ship.transform.position;
 		Play.Do("wait 5.3");
 		Assert.True(Camera.main.GetComponent<Pixeliser>().start < 10);
 		Assert.Equal(1f, GameObject.Find("FadeInGame").GetComponent<UnityEngine.UI.Image>().color.a);
-		Assert.True(Ship.transform.localScale.x > 1.4f && Ship.transform.position.y > y + 100);
+		Assert.True(Ship.transform.localScale.x > 1.4f && Ship.transform.position.y > at.y + 100);
+		Assert.True(System.Math.Abs(Ship.transform.position.x) < System.Math.Abs(at.x) / 10);
 		Assert.True(e.audioMixerVolume < -60);
 		string end = Play.Do("wait 1", "prefs", "get engineDebrief.TOTAL_HUMAN");
 		Assert.Contains("scene RenmeTia_Debriefing_2.0", end);
-		// The human taken before, and the one the rising ship met on its way out.
-		Assert.Contains("TOTAL_HUMAN2 = 2", end);
+		// The human taken before; the ship rose in the middle, past no one.
+		Assert.Contains("TOTAL_HUMAN2 = 1", end);
 		Assert.Contains("TOTAL_EXTRATIME2 = 0", end);
-		Assert.Contains("engineDebrief.TOTAL_HUMAN = 2", end);
+		Assert.Contains("engineDebrief.TOTAL_HUMAN = 1", end);
 	}
 
 	// Human2's other state changes: gas over 0.25 makes a runner flee screaming until it clears; the hook

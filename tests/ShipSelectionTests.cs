@@ -1,3 +1,5 @@
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 // Issue 7: the pilot and ship selection (EngineDialogShipChoice2), opened from the menu's level list.
@@ -89,6 +91,17 @@ public class ShipSelectionTests
 		string back = Play.Do("tap EngineDialogShipChoice2.btSelectSkillInfo 0", "show");
 		Assert.DoesNotContain("txtPowerSkillInfo", back);
 		Assert.Contains("tCanvasGrSkillsUnder0 CanvasGroup alpha 1", back);
+	}
+
+	[Fact]
+	public void MusicAndSoundSwitchedOffStayOffInTheSelection()
+	{
+		Play.Start();
+		Play.Do("pref SF_MUSIC 0", "pref SF_SOUND 0", "wait 5", "tap engineMenu.btSelectLevel 1", "wait 0.5");
+		UnityEngine.Audio.AudioMixer mixer = Runtime.AllObjects(true).Select(g => g.GetComponent<EngineDialogShipChoice2>()).First(c => c != null).audioLevelMusic.outputAudioMixerGroup.audioMixer;
+		mixer.GetFloat("volumeMusicParam", out float music);
+		mixer.GetFloat("volumeFXParam", out float fx);
+		Assert.Equal((-80f, -80f), (music, fx));
 	}
 
 	[Fact]
