@@ -112,7 +112,7 @@ public class MenuTests
 	public void AVideoHidesTheStartScreenUntilAClick()
 	{
 		Menu();
-		Runtime.AllObjects(true).Select(g => g.GetComponent<engineMenu>()).First(m => m != null).bPlayVideoRequested = true;
+		GameObject.Find("engineMenu").GetComponent<engineMenu>().bPlayVideoRequested = true;
 		Assert.Contains("canvasGroupStartScreen CanvasGroup alpha 0", Play.Do("wait 2.5", "show", "get engineMenu.fsm"));
 		string back = Play.Do("press 540 960", "wait 0.1", "release", "wait 2.5", "show", "get engineMenu.fsm");
 		Assert.Contains("canvasGroupStartScreen CanvasGroup alpha 1", back);

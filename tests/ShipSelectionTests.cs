@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -98,7 +97,7 @@ public class ShipSelectionTests
 	{
 		Play.Start();
 		Play.Do("pref SF_MUSIC 0", "pref SF_SOUND 0", "wait 5", "tap engineMenu.btSelectLevel 1", "wait 0.5");
-		UnityEngine.Audio.AudioMixer mixer = Runtime.AllObjects(true).Select(g => g.GetComponent<EngineDialogShipChoice2>()).First(c => c != null).audioLevelMusic.outputAudioMixerGroup.audioMixer;
+		UnityEngine.Audio.AudioMixer mixer = GameObject.Find("canvasGroupSelectShip").GetComponent<EngineDialogShipChoice2>().audioLevelMusic.outputAudioMixerGroup.audioMixer;
 		mixer.GetFloat("volumeMusicParam", out float music);
 		mixer.GetFloat("volumeFXParam", out float fx);
 		Assert.Equal((-80f, -80f), (music, fx));
