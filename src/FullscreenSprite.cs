@@ -25,7 +25,7 @@ public class FullscreenSprite : MonoBehaviour
         dCamSizeHeight = cam.orthographicSize * 2;
         // Screens narrower than 9:16 still use the 9:16 width, so the background never gets
         // narrower than that.
-        double ratioSS = (double)Screen.width / (double)Screen.height;
+        double ratioSS = (double)Screen.width / Screen.height;
         if (ratioSS < 9d / 16d)
             ratioSS = 9d / 16d;
         dCamSizeWidth = (cam.orthographicSize * 2) * ratioSS;
@@ -34,15 +34,15 @@ public class FullscreenSprite : MonoBehaviour
         switch (dist)
         {
             case eParamDistr.CLOSE:
-                dRatioSpr = (double)spriteRenderer.sprite.texture.height / 768d;
+                dRatioSpr = spriteRenderer.sprite.texture.height / 768d;
                 transform.localScale = new Vector3((float)(dCamSizeWidth / dSpriteSizeX), (float)((dCamSizeWidth * dRatioSpr) / dSpriteSizeX), 1.0f);
                 break;
             case eParamDistr.NEAR:
-                dRatioSpr = (double)spriteRenderer.sprite.texture.height / 512d;
+                dRatioSpr = spriteRenderer.sprite.texture.height / 512d;
                 transform.localScale = new Vector3((float)(dCamSizeWidth / dSpriteSizeX), (float)((dCamSizeWidth * dRatioSpr) / dSpriteSizeX), 1.0f);
                 break;
             case eParamDistr.FAR:
-                dRatioSpr = (double)spriteRenderer.sprite.texture.height / 256d;
+                dRatioSpr = spriteRenderer.sprite.texture.height / 256d;
                 transform.localScale = new Vector3((float)(dCamSizeWidth / dSpriteSizeX), (float)((dCamSizeWidth*dRatioSpr) / dSpriteSizeX), 1.0f);
                 break;
         }
@@ -58,7 +58,7 @@ public class FullscreenSprite : MonoBehaviour
     {
         // dPercent runs 0..1 as the camera goes from minCamY to maxCamY, and the sprite y follows
         // linearly.
-        dPercent = ((double)cam.transform.position.y - (double)fcam.minCamY) * dInvDenom;
+        dPercent = ((double)cam.transform.position.y - fcam.minCamY) * dInvDenom;
         transform.position = new Vector2(0f, (float)(dPosYMin + dPercent * (dPosYMax - dPosYMin)));
 
     }
