@@ -8,7 +8,7 @@ public class aspectCamera : MonoBehaviour
         float targetRatio = 1080.0f / 2220.0f;       // portrait target ratio
  
         // determine the game window's current aspect ratio
-        float windowaspect = (float)Screen.width / (float)Screen.height/targetRatio;
+        float windowaspect = (float)Screen.width / Screen.height/targetRatio;
 
         Camera cam = GetComponent<Camera>();
         Rect rect;
