@@ -37,11 +37,11 @@ public class pulseText : MonoBehaviour
 
 		while (true)
 		{
-			float a = animPulse.Evaluate (percent);
-			gameObject.transform.localScale = new Vector3 (a * oldScale.x, a * oldScale.y, 1.0f);
+			float curveValue = animPulse.Evaluate (percent);
+			gameObject.transform.localScale = new Vector3 (curveValue * oldScale.x, curveValue * oldScale.y, 1.0f);
 
-			a = animAlpha.Evaluate (percent);
-			txtToPulse.color = new Color (txtToPulse.color.r, txtToPulse.color.g, txtToPulse.color.b, a);
+			curveValue = animAlpha.Evaluate (percent);
+			txtToPulse.color = new Color (txtToPulse.color.r, txtToPulse.color.g, txtToPulse.color.b, curveValue);
 
 			percent += Time.deltaTime;
 			// Wraps into 0..1 so the curves loop once per second; scale goes 0.975 to 1.025 and
