@@ -15,12 +15,12 @@ public class Container
 	public static Container Load(string path)
 	{
 		// Load Resources
-		TextAsset _xml = Resources.Load<TextAsset>("XMLs/"+path);  // xml
+		TextAsset xmlAsset = Resources.Load<TextAsset>("XMLs/"+path);  // xml
 
 		// Load by Note XMLSerializer
 		XmlSerializer serializer = new XmlSerializer(typeof(Container));
-		// If the asset is missing, _xml is null and reading its text throws before deserializing.
-		using(StringReader reader = new StringReader(_xml.text))
+		// If the asset is missing, xmlAsset is null and reading its text throws before deserializing.
+		using(StringReader reader = new StringReader(xmlAsset.text))
 		{
 			return serializer.Deserialize(reader) as Container;
 		}
