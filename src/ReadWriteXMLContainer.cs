@@ -11,15 +11,15 @@ public class ContainerShip
     public ProfilShip[] ProfilShips;
     /// <summary>
     /// path is relative to a Resources/XMLs folder and has no extension; a missing asset leaves
-    /// _xml null and reading its text throws.
+    /// xmlAsset null and reading its text throws.
     /// </summary>
     public static ContainerShip Load(string path)
     {
-        TextAsset _xml = Resources.Load<TextAsset>("XMLs/"+path);
+        TextAsset xmlAsset = Resources.Load<TextAsset>("XMLs/"+path);
 
         XmlSerializer serializer = new XmlSerializer(typeof(ContainerShip));
 
-        using(StringReader reader = new StringReader(_xml.text))
+        using(StringReader reader = new StringReader(xmlAsset.text))
         {
             // Returns null if the root deserializes as a different type.
             return serializer.Deserialize(reader) as ContainerShip;
