@@ -59,8 +59,8 @@ public class visualFeedBackPoints : MonoBehaviour
         tmpValue.alpha = 1f;
 
         float percent = 0f;
-        // There are three 0.5 s phases at 2 * deltaTime: grow while rising 40 units/s, hold, then
-        // fade while rising 20 units/s.
+        // There are three 0.5 s phases at 2 * deltaTime: grow while rising 40 units/s, stay at full
+        // size while still rising 40 units/s, then fade while rising 20 units/s.
         while (percent <1f)
         {
             this.gameObject.transform.localScale = bonusZoom*Vector3.one * percent;
