@@ -305,8 +305,8 @@ public class engineMenu : MonoBehaviour
                     {
                         // While a video is marked as playing, the menu waits for a click or Escape
                         // before going back to INIT.
-                        bool applicationQuit = Input.GetKeyUp(KeyCode.Escape);
-                        if (!Input.GetMouseButtonDown(0) && !applicationQuit )
+                        bool bEscapeUp = Input.GetKeyUp(KeyCode.Escape);
+                        if (!Input.GetMouseButtonDown(0) && !bEscapeUp )
                             return;
                     }
 
@@ -383,8 +383,8 @@ public class engineMenu : MonoBehaviour
             archMiddle0Position = 0;
         }
 
-        AnimationCurve curveGroupSelectLevelMiddlearchMiddle0Position;
-        AnimationCurve curveGroupSelectLevelMiddleFrom;
+        AnimationCurve curveArchMiddle0Position;
+        AnimationCurve curveArchMiddleFrom;
 
         if (deltax > 0)
         {
@@ -398,8 +398,8 @@ public class engineMenu : MonoBehaviour
 
             // The outgoing panel slides from x=0 off by one screen width, where width =
             // cacheTwiceOrthoSize * 9/16. The incoming panel slides from the opposite side to 0.
-            curveGroupSelectLevelMiddleFrom = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, -cacheTwiceOrthoSize * RATIOSCREENS7));
-            curveGroupSelectLevelMiddlearchMiddle0Position = new AnimationCurve(new Keyframe(0f, cacheTwiceOrthoSize * RATIOSCREENS7), new Keyframe(1f, 0f));
+            curveArchMiddleFrom = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, -cacheTwiceOrthoSize * RATIOSCREENS7));
+            curveArchMiddle0Position = new AnimationCurve(new Keyframe(0f, cacheTwiceOrthoSize * RATIOSCREENS7), new Keyframe(1f, 0f));
         }
         else
         {
@@ -411,16 +411,16 @@ public class engineMenu : MonoBehaviour
                 }
             }
 
-            curveGroupSelectLevelMiddleFrom = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, cacheTwiceOrthoSize * RATIOSCREENS7));
-            curveGroupSelectLevelMiddlearchMiddle0Position = new AnimationCurve(new Keyframe(0f, -cacheTwiceOrthoSize * RATIOSCREENS7), new Keyframe(1f, 0f));
+            curveArchMiddleFrom = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, cacheTwiceOrthoSize * RATIOSCREENS7));
+            curveArchMiddle0Position = new AnimationCurve(new Keyframe(0f, -cacheTwiceOrthoSize * RATIOSCREENS7), new Keyframe(1f, 0f));
 
         }
 
         float time = 0f;
         while (time < 1f)
         {
-            rectCanvasGroupArchMiddles[from].position = new Vector3(curveGroupSelectLevelMiddleFrom.Evaluate(time), rectCanvasGroupArchMiddles[from].position.y, rectCanvasGroupArchMiddles[from].position.z);
-            rectCanvasGroupArchMiddles[archMiddle0Position].position = new Vector3(curveGroupSelectLevelMiddlearchMiddle0Position.Evaluate(time), rectCanvasGroupArchMiddles[archMiddle0Position].position.y, rectCanvasGroupArchMiddles[archMiddle0Position].position.z);
+            rectCanvasGroupArchMiddles[from].position = new Vector3(curveArchMiddleFrom.Evaluate(time), rectCanvasGroupArchMiddles[from].position.y, rectCanvasGroupArchMiddles[from].position.z);
+            rectCanvasGroupArchMiddles[archMiddle0Position].position = new Vector3(curveArchMiddle0Position.Evaluate(time), rectCanvasGroupArchMiddles[archMiddle0Position].position.y, rectCanvasGroupArchMiddles[archMiddle0Position].position.z);
 
             // The slide uses unscaled-by-factor deltaTime, so it lasts about one second.
             time += Time.deltaTime;
@@ -429,8 +429,8 @@ public class engineMenu : MonoBehaviour
 
         // The loop may stop short of t=1, so both panels are set to their end positions
         // explicitly.
-        rectCanvasGroupArchMiddles[from].position = new Vector3(curveGroupSelectLevelMiddleFrom.Evaluate(1f), rectCanvasGroupArchMiddles[from].position.y, rectCanvasGroupArchMiddles[from].position.z);
-        rectCanvasGroupArchMiddles[archMiddle0Position].position = new Vector3(curveGroupSelectLevelMiddlearchMiddle0Position.Evaluate(1f), rectCanvasGroupArchMiddles[archMiddle0Position].position.y, rectCanvasGroupArchMiddles[archMiddle0Position].position.z);
+        rectCanvasGroupArchMiddles[from].position = new Vector3(curveArchMiddleFrom.Evaluate(1f), rectCanvasGroupArchMiddles[from].position.y, rectCanvasGroupArchMiddles[from].position.z);
+        rectCanvasGroupArchMiddles[archMiddle0Position].position = new Vector3(curveArchMiddle0Position.Evaluate(1f), rectCanvasGroupArchMiddles[archMiddle0Position].position.y, rectCanvasGroupArchMiddles[archMiddle0Position].position.z);
 
         // This releases the guard set by btLeftArch and btRightArch, so further arch moves are
         // ignored until this slide ends.
@@ -957,22 +957,22 @@ public class engineMenu : MonoBehaviour
             string name = "btLevel" + (i);
             tBtLevels[k] = gridLayerGroupSelectLevel.gameObject.transform.Find(name);
 
-            int bLevelStatus = 0;
+            int levelStatus = 0;
             if (PlayerPrefs.HasKey(name))
             {
-                bLevelStatus = PlayerPrefs.GetInt(name);
+                levelStatus = PlayerPrefs.GetInt(name);
             }
             else
             {
                 // A missing level key is stored as locked (0).
-                PlayerPrefs.SetInt(name, bLevelStatus);
+                PlayerPrefs.SetInt(name, levelStatus);
             }
 
             // The current level is shown as selected even if its stored status is 0.
             if (k == PlayerPrefs.GetInt("currentLevel"))
-                bLevelStatus = 2;
+                levelStatus = 2;
 
-            switch (bLevelStatus)
+            switch (levelStatus)
             {
                 case 0:
                     tBtLevels[k].gameObject.GetComponent<Image>().sprite = sprLevelLocked;
