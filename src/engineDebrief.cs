@@ -1023,7 +1023,7 @@ public class engineDebrief : MonoBehaviour {
 		// scoreMaxFromLevel-20, so the liquid never reaches the very top. For example, with
 		// scoreMedal3 = 301 the maximum is 371, the score is capped at 351, and the fill never
 		// exceeds 351/371 ≈ 0.946.
-		temoin=Mathf.Min(Mathf.Max(0,(float)scoreTotalET1),(float)scoreMaxFromLevel-20)/(float)scoreMaxFromLevel;
+		temoin=Mathf.Min(Mathf.Max(0,scoreTotalET1),scoreMaxFromLevel-20)/scoreMaxFromLevel;
 		
 		rectFl.offsetMax=new Vector2(rectFl.offsetMax.x,
 			limitMinY+(limitMaxY-limitMinY)*temoin );
