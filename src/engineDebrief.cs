@@ -425,21 +425,21 @@ public class engineDebrief : MonoBehaviour {
 			txtLeft[0].gameObject.SetActive(true);
 			txtRight[0].gameObject.SetActive(true);
 			
-			float oldTime = 1.0f;
+			float lapssecs = 1.0f;
 			
 			float currentCount = 0;
 			
 			float scoreTotalREF=scoreTotal;
 			oldCount = 0;
 			
-			while (oldTime>0){
+			while (lapssecs>0){
 				
-				oldTime -= Time.deltaTime;
-				if(oldTime<0){oldTime=0;}
+				lapssecs -= Time.deltaTime;
+				if(lapssecs<0){lapssecs=0;}
 				
 				// Counts from 0 up to the total over one second. Taking the ceiling shows 1 on the
 				// first frame rather than 0.
-				currentCount=Mathf.Lerp(0, TOTAL_ZCATCH, 1.0f - oldTime / 1.0f);
+				currentCount=Mathf.Lerp(0, TOTAL_ZCATCH, 1.0f - lapssecs / 1.0f);
 				
 				scoreTotalET1=scoreTotal=scoreTotalREF+(currentCount*engine.SCORE_ZOMBIEONBOARD);
 				
@@ -480,7 +480,7 @@ public class engineDebrief : MonoBehaviour {
 			
 			float currentCount = 0;
 			
-			float vscore=scoreTotal;
+			float scoreTotalREF=scoreTotal;
 			
 			oldCount = 0; 
 			
@@ -491,7 +491,7 @@ public class engineDebrief : MonoBehaviour {
 				
 				currentCount=Mathf.Lerp(0, TOTAL_GOLDCOIN, 1.0f - lapssecs / 1.0f);
 				
-				scoreTotalET1=scoreTotal=vscore+(currentCount*engine.SCORE_GOLDCOIN);
+				scoreTotalET1=scoreTotal=scoreTotalREF+(currentCount*engine.SCORE_GOLDCOIN);
 				
 				txtLeft[1].text="<color=#FFFF00><size=60>"+((int)Mathf.Ceil(currentCount))+"</size></color><color=#FFFFFF><size=60> "+strECROU;
 				
@@ -573,7 +573,7 @@ public class engineDebrief : MonoBehaviour {
 			txtLeft[3].gameObject.SetActive(true);
 			txtRight[3].gameObject.SetActive(true);
 			
-			float oldTime = 1.0f;
+			float lapssecs = 1.0f;
 			
 			float currentCount = 0;
 			
@@ -581,12 +581,12 @@ public class engineDebrief : MonoBehaviour {
 			
 			oldCount = 0; 
 			
-			while (oldTime>0){
+			while (lapssecs>0){
 				
-				oldTime -= Time.deltaTime;
-				if(oldTime<0){oldTime=0;}
+				lapssecs -= Time.deltaTime;
+				if(lapssecs<0){lapssecs=0;}
 				
-				currentCount=Mathf.Lerp(0, TOTAL_ANIMAL, 1.0f - oldTime / 1.0f);
+				currentCount=Mathf.Lerp(0, TOTAL_ANIMAL, 1.0f - lapssecs / 1.0f);
 				
 				scoreTotalET1=scoreTotal=scoreTotalREF+(currentCount*engine.SCORE_ANIMAL);
 				
@@ -788,7 +788,7 @@ public class engineDebrief : MonoBehaviour {
 			
 			float currentCount = 0;
 
-			float score=scoreTotal;
+			float scoreTotalREF=scoreTotal;
 
 			while (lapssecs>0){
 				
@@ -796,8 +796,8 @@ public class engineDebrief : MonoBehaviour {
 				if(lapssecs<0){lapssecs=0;}
 				
 				currentCount=Mathf.Lerp(0, TOTAL_EXTRATIME, 1.0f - lapssecs / 2.0f);
-				scoreTotal=score+(currentCount*engine.SCORE_ONE_SECOND);
-				scoreTotalET1=score+(currentCount*engine.SCORE_ONE_SECOND);
+				scoreTotal=scoreTotalREF+(currentCount*engine.SCORE_ONE_SECOND);
+				scoreTotalET1=scoreTotalREF+(currentCount*engine.SCORE_ONE_SECOND);
 					// Splits the seconds into mm:ss. For example, 75 shows as 01:15.
 					int sec = ((int)currentCount) % 60;
 
