@@ -101,7 +101,7 @@ public class btFlick : MonoBehaviour
                     // alpha. A Button component is required on this object.
                     if (percentAlpha >= 0.25f)
                     {
-                        if (this.gameObject.GetComponent<Button>().interactable == false) this.gameObject.GetComponent<Button>().interactable = true;
+                        if (!this.gameObject.GetComponent<Button>().interactable) this.gameObject.GetComponent<Button>().interactable = true;
                     }
 
                 if (percentAlpha >= 1f) { percentAlpha = 1f; img.raycastTarget = true; }
