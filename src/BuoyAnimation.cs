@@ -52,11 +52,11 @@ public class BuoyAnimation: MonoBehaviour
                 img.sprite = sprs[idSpr];
             oldSpr = idSpr;
                 }
-            float answer = animBuoy.Evaluate(percent);
+            float newEval = animBuoy.Evaluate(percent);
             // Only the change in the curve is added, so pivot y follows the curve as an offset
             // from its current value rather than being overwritten.
-            rectT.pivot = new Vector2(rectT.pivot.x, rectT.pivot.y + (answer - oldEval));//adding diff only
-            oldEval = answer;
+            rectT.pivot = new Vector2(rectT.pivot.x, rectT.pivot.y + (newEval - oldEval));//adding diff only
+            oldEval = newEval;
 
             // One bob cycle lasts 2 s.
             percent += Time.deltaTime *0.5f;
