@@ -47,10 +47,10 @@ public class buoyJauge : MonoBehaviour
         float sign = 1f;
 
 
-        float prevy = rectT.position.y;
+        float restY = rectT.position.y;
         // The rest height is halfway between this buoy's start and tPreviousBuoy, which must be
         // set.
-        float slight = (tPreviousBuoy.position.y - prevy) * 0.5f; prevy += slight;
+        float halfGap = (tPreviousBuoy.position.y - restY) * 0.5f; restY += halfGap;
 
         // A random phase keeps buoys from bobbing in step.
         some2PI = Random.Range(0f, Mathf.PI * 2f);
@@ -79,12 +79,12 @@ public class buoyJauge : MonoBehaviour
             v3Pos.y = Mathf.Lerp(v3Pos.y, _moderationMoveY, _moderationMovePercentY);
 
             v3Pos.y = Mathf.Lerp(v3Pos.y, rectTTop.position.y, percentTopFluidInfluence);
-            v3Pos.y = Mathf.Lerp(v3Pos.y, prevy, 0.01f - percentTopFluidInfluence);
+            v3Pos.y = Mathf.Lerp(v3Pos.y, restY, 0.01f - percentTopFluidInfluence);
             }
             else
             {
                 v3Pos.y = Mathf.Lerp(v3Pos.y, rectTTop.position.y, percentTopFluidInfluence);
-                v3Pos.y = Mathf.Lerp(v3Pos.y, prevy, 0.01f - percentTopFluidInfluence);
+                v3Pos.y = Mathf.Lerp(v3Pos.y, restY, 0.01f - percentTopFluidInfluence);
             }
             rectT.position = new Vector2(v3Pos.x, v3Pos.y);
 
