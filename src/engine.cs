@@ -739,92 +739,92 @@ public class engine : MonoBehaviour
 			{
 				Debug.Log("PB INITIALIZATION LEVEL IN XML LOAD !");
 			}
-			Transform transform = GameObject.Find("LimitDownLeft").transform;
-			Transform transform2 = GameObject.Find("LimitTopRight").transform;
-			int num;
-			for (num = 0; num != piskel.height; num++)
+			Transform tLimitDownLeft = GameObject.Find("LimitDownLeft").transform;
+			Transform tLimitUpRight = GameObject.Find("LimitTopRight").transform;
+			int row;
+			for (row = 0; row != piskel.height; row++)
 			{
 				int firstElementInAPlatform = -1;
 				for (int i = 0; i != piskel.width; i++)
 				{
-					Color pixel = piskel.GetPixel(i, num);
+					Color pixel = piskel.GetPixel(i, row);
 					// Converts each channel from 0..1 to a byte: 1.0 gives 256, which is clamped
 					// to 255 so it still prints as two hex digits ("FF"). For example, 0.5 gives
 					// 128, written "80".
-					int num2 = (int)(pixel.r * 256f);
-					if (num2 == 256)
+					int red = (int)(pixel.r * 256f);
+					if (red == 256)
 					{
-						num2--;
+						red--;
 					}
-					int num3 = (int)(pixel.g * 256f);
-					if (num3 == 256)
+					int green = (int)(pixel.g * 256f);
+					if (green == 256)
 					{
-						num3--;
+						green--;
 					}
-					int num4 = (int)(pixel.b * 256f);
-					if (num4 == 256)
+					int blue = (int)(pixel.b * 256f);
+					if (blue == 256)
 					{
-						num4--;
+						blue--;
 					}
 					// Only fully opaque pixels place anything. Alpha 0 and partial alpha are
-					// skipped, and num5 is reset only for the next read.
-					int num5 = (int)(pixel.a * 256f);
-					if (num5 == 0)
+					// skipped, and alpha is reset only for the next read.
+					int alpha = (int)(pixel.a * 256f);
+					if (alpha == 0)
 					{
-						num5 = 256;
+						alpha = 256;
 						continue;
 					}
-					if (num5 != 256)
+					if (alpha != 256)
 					{
-						num5 = 256;
+						alpha = 256;
 						continue;
 					}
 					// Converts the pixel grid to world space: 12 units per column and 12.75 per
-					// row. For example, i=10 and num=40 give (12, 38.25).
-					Vector3 vector = new Vector3((float)i * 12f - 108f, (float)num * 12.75f - 471.75f, 0f);
-					string text = "#" + num2.ToString("X2") + num3.ToString("X2") + num4.ToString("X2");
+					// row. For example, i=10 and row=40 give (12, 38.25).
+					Vector3 cellPos = new Vector3((float)i * 12f - 108f, (float)row * 12.75f - 471.75f, 0f);
+					string hexColor = "#" + red.ToString("X2") + green.ToString("X2") + blue.ToString("X2");
 
 					// A pending run of ground tiles is closed when this pixel is not ground, when
 					// it is the last column, or when a gap shows it is not adjacent to the
 					// previous ground tile. The run must be closed before this pixel is placed.
 					if (tempoPlatformListOld.Count > 0)
 					{
-						if (text != "#000000" || i == piskel.width - 1 || i > firstElementInAPlatform + 1)
+						if (hexColor != "#000000" || i == piskel.width - 1 || i > firstElementInAPlatform + 1)
 						{
 							generatePlatformOld();
 						}
 					}
 					if (tempoPlatformListNew.Count > 0)
 					{
-						if (text != "#000000" || i == piskel.width - 1 || i > firstElementInAPlatform + 1)
+						if (hexColor != "#000000" || i == piskel.width - 1 || i > firstElementInAPlatform + 1)
 						{
 							generatePlatformNew();
 						}
 					}
 					// Each case ends with continue, so the order of the labels does not matter.
 					// Colours with no case are only logged.
-					switch (text)
+					switch (hexColor)
 					{
 					case "#FF0051":
 						continue;
 					default:
-						Debug.Log("found UNKNOWN piskel: " + text);
+						Debug.Log("found UNKNOWN piskel: " + hexColor);
 						continue;
 					case "#848484":
 					case "#FF00C2":
 						continue;
 					case "#00FFFF":
 						tHookInLevel = Instantiate(prefabHookInLevel);
-						tHookInLevel.position = vector + new Vector3(6.25f, -144f / 12f, 0f);
+						tHookInLevel.position = cellPos + new Vector3(6.25f, -144f / 12f, 0f);
 						continue;
 					case "#0020FF":
 						if (_Personnality == _JanusPERSO.Janyce)
 						{
-							pl.position = vector + new Vector3(9.5f, 144f / 12f, 0f);
+							pl.position = cellPos + new Vector3(9.5f, 144f / 12f, 0f);
 						}
 						else
 						{
-							pl.position = vector + new Vector3(9.5f, -144f / 12f, 0f);
+							pl.position = cellPos + new Vector3(9.5f, -144f / 12f, 0f);
 						}
 						usef.tEnergySources[0] = pl;
 						usef.enabled = true;
@@ -833,71 +833,71 @@ public class engine : MonoBehaviour
 						continue;
 					case "#FFFFFF":
 					{
-						Human2 component = Instantiate(prefabHuman2).gameObject.GetComponent<Human2>();
-						component.bAnimal = false;
-						component.bZ = false;
-						component.fluid = usef;
-						component.tPlayer = pl;
-						component.percentPara = percentPara;
-						component.tLimitDownLeft = transform;
-						component.tLimitUpRight = transform2;
-						if (num == 0)
+						Human2 human = Instantiate(prefabHuman2).gameObject.GetComponent<Human2>();
+						human.bAnimal = false;
+						human.bZ = false;
+						human.fluid = usef;
+						human.tPlayer = pl;
+						human.percentPara = percentPara;
+						human.tLimitDownLeft = tLimitDownLeft;
+						human.tLimitUpRight = tLimitUpRight;
+						if (row == 0)
 						{
-							component.transform.position = vector + new Vector3(9f, -120f / 12f, 0f);
+							human.transform.position = cellPos + new Vector3(9f, -120f / 12f, 0f);
 						}
 						else
 						{
-							component.transform.position = vector + new Vector3(9f, -144f / 12f, 0f);
+							human.transform.position = cellPos + new Vector3(9f, -144f / 12f, 0f);
 						}
 						lvlNbHomme++;
 						continue;
 					}
 					case "#11FF00":
 					{
-						Human2 component = Instantiate(prefabHuman2).gameObject.GetComponent<Human2>();
-						component.bAnimal = false;
-						component.bZ = true;
-						component.fluid = usef;
-						component.tPlayer = pl;
-						component.percentPara = 0f;
-						component.tLimitDownLeft = transform;
-						component.tLimitUpRight = transform2;
-						component.transform.position = vector + new Vector3(9f, -144f / 12f, 0f);
+						Human2 zombie = Instantiate(prefabHuman2).gameObject.GetComponent<Human2>();
+						zombie.bAnimal = false;
+						zombie.bZ = true;
+						zombie.fluid = usef;
+						zombie.tPlayer = pl;
+						zombie.percentPara = 0f;
+						zombie.tLimitDownLeft = tLimitDownLeft;
+						zombie.tLimitUpRight = tLimitUpRight;
+						zombie.transform.position = cellPos + new Vector3(9f, -144f / 12f, 0f);
 						lvlNbHommeZombie++;
 						continue;
 					}
 					case "#C100FF":
 					{
-						Human2 component = Instantiate(prefabAnimal2).gameObject.GetComponent<Human2>();
-						component.bAnimal = true;
-						component.animal2Type = animalType;
-						component.bZ = false;
-						component.fluid = usef;
-						component.tPlayer = pl;
-						component.percentPara = percentPara;
-						component.tLimitDownLeft = transform;
-						component.tLimitUpRight = transform2;
-						component.transform.position = vector + new Vector3(6.5f, -144f / 12f, 0f);
+						Human2 animal = Instantiate(prefabAnimal2).gameObject.GetComponent<Human2>();
+						animal.bAnimal = true;
+						animal.animal2Type = animalType;
+						animal.bZ = false;
+						animal.fluid = usef;
+						animal.tPlayer = pl;
+						animal.percentPara = percentPara;
+						animal.tLimitDownLeft = tLimitDownLeft;
+						animal.tLimitUpRight = tLimitUpRight;
+						animal.transform.position = cellPos + new Vector3(6.5f, -144f / 12f, 0f);
 						lvlNbAnimPas++;
 						continue;
 					}
 					case "#000000":
 					{
-						Transform transform3 = null;
+						Transform tTile = null;
 						switch (UnityEngine.Random.Range(0, 3))
 						{
 						case 0:
-							transform3 = Instantiate(prefabGroundMiddle1);
+							tTile = Instantiate(prefabGroundMiddle1);
 							break;
 						case 1:
-							transform3 = Instantiate(prefabGroundMiddle2);
+							tTile = Instantiate(prefabGroundMiddle2);
 							break;
 						default:
-							transform3 = Instantiate(prefabGroundMiddle3);
+							tTile = Instantiate(prefabGroundMiddle3);
 							break;
 						}
-						transform3.position = vector;
-						tempoPlatformListOld.Add(transform3);
+						tTile.position = cellPos;
+						tempoPlatformListOld.Add(tTile);
 						lvlNbGround++;
 						firstElementInAPlatform = i;
 						continue;
@@ -907,87 +907,87 @@ public class engine : MonoBehaviour
 						// Each neighbour counts as connected only if it is fully opaque and has
 						// exactly this same colour.
 						bleft = (bright = (bup = (bdown = true)));
-						piskup = piskel.GetPixel(i, num - 1);
-						piskdown = piskel.GetPixel(i, num + 1);
-						piskleft = piskel.GetPixel(i - 1, num);
-						piskright = piskel.GetPixel(i + 1, num);
-						piskup = piskel.GetPixel(i, num - 1);
-						num2 = (int)(piskup.r * 256f);
-						if (num2 == 256)
+						piskup = piskel.GetPixel(i, row - 1);
+						piskdown = piskel.GetPixel(i, row + 1);
+						piskleft = piskel.GetPixel(i - 1, row);
+						piskright = piskel.GetPixel(i + 1, row);
+						piskup = piskel.GetPixel(i, row - 1);
+						red = (int)(piskup.r * 256f);
+						if (red == 256)
 						{
-							num2--;
+							red--;
 						}
-						num3 = (int)(piskup.g * 256f);
-						if (num3 == 256)
+						green = (int)(piskup.g * 256f);
+						if (green == 256)
 						{
-							num3--;
+							green--;
 						}
-						num4 = (int)(piskup.b * 256f);
-						if (num4 == 256)
+						blue = (int)(piskup.b * 256f);
+						if (blue == 256)
 						{
-							num4--;
+							blue--;
 						}
-						num5 = (int)(piskup.a * 256f);
-						string text3 = ((num5 == 256) ? ("u" + num2.ToString("X2") + num3.ToString("X2") + num4.ToString("X2")) : "");
-						bup = ((text3 == "u2C1501") ? true : false);
-						piskdown = piskel.GetPixel(i, num + 1);
-						num2 = (int)(piskdown.r * 256f);
-						if (num2 == 256)
+						alpha = (int)(piskup.a * 256f);
+						string neighbourHex = ((alpha == 256) ? ("u" + red.ToString("X2") + green.ToString("X2") + blue.ToString("X2")) : "");
+						bup = ((neighbourHex == "u2C1501") ? true : false);
+						piskdown = piskel.GetPixel(i, row + 1);
+						red = (int)(piskdown.r * 256f);
+						if (red == 256)
 						{
-							num2--;
+							red--;
 						}
-						num3 = (int)(piskdown.g * 256f);
-						if (num3 == 256)
+						green = (int)(piskdown.g * 256f);
+						if (green == 256)
 						{
-							num3--;
+							green--;
 						}
-						num4 = (int)(piskdown.b * 256f);
-						if (num4 == 256)
+						blue = (int)(piskdown.b * 256f);
+						if (blue == 256)
 						{
-							num4--;
+							blue--;
 						}
-						num5 = (int)(piskdown.a * 256f);
-						text3 = ((num5 == 256) ? ("d" + num2.ToString("X2") + num3.ToString("X2") + num4.ToString("X2")) : "");
-						bdown = ((text3 == "d2C1501") ? true : false);
-						piskleft = piskel.GetPixel(i - 1, num);
-						num2 = (int)(piskleft.r * 256f);
-						if (num2 == 256)
+						alpha = (int)(piskdown.a * 256f);
+						neighbourHex = ((alpha == 256) ? ("d" + red.ToString("X2") + green.ToString("X2") + blue.ToString("X2")) : "");
+						bdown = ((neighbourHex == "d2C1501") ? true : false);
+						piskleft = piskel.GetPixel(i - 1, row);
+						red = (int)(piskleft.r * 256f);
+						if (red == 256)
 						{
-							num2--;
+							red--;
 						}
-						num3 = (int)(piskleft.g * 256f);
-						if (num3 == 256)
+						green = (int)(piskleft.g * 256f);
+						if (green == 256)
 						{
-							num3--;
+							green--;
 						}
-						num4 = (int)(piskleft.b * 256f);
-						if (num4 == 256)
+						blue = (int)(piskleft.b * 256f);
+						if (blue == 256)
 						{
-							num4--;
+							blue--;
 						}
-						num5 = (int)(piskleft.a * 256f);
-						text3 = ((num5 == 256) ? ("l" + num2.ToString("X2") + num3.ToString("X2") + num4.ToString("X2")) : "");
-						bleft = ((text3 == "l2C1501") ? true : false);
-						piskright = piskel.GetPixel(i + 1, num);
-						num2 = (int)(piskright.r * 256f);
-						if (num2 == 256)
+						alpha = (int)(piskleft.a * 256f);
+						neighbourHex = ((alpha == 256) ? ("l" + red.ToString("X2") + green.ToString("X2") + blue.ToString("X2")) : "");
+						bleft = ((neighbourHex == "l2C1501") ? true : false);
+						piskright = piskel.GetPixel(i + 1, row);
+						red = (int)(piskright.r * 256f);
+						if (red == 256)
 						{
-							num2--;
+							red--;
 						}
-						num3 = (int)(piskright.g * 256f);
-						if (num3 == 256)
+						green = (int)(piskright.g * 256f);
+						if (green == 256)
 						{
-							num3--;
+							green--;
 						}
-						num4 = (int)(piskright.b * 256f);
-						if (num4 == 256)
+						blue = (int)(piskright.b * 256f);
+						if (blue == 256)
 						{
-							num4--;
+							blue--;
 						}
-						num5 = (int)(piskright.a * 256f);
-						text3 = ((num5 == 256) ? ("r" + num2.ToString("X2") + num3.ToString("X2") + num4.ToString("X2")) : "");
-						bright = ((text3 == "r2C1501") ? true : false);
-						Transform transform3;
+						alpha = (int)(piskright.a * 256f);
+						neighbourHex = ((alpha == 256) ? ("r" + red.ToString("X2") + green.ToString("X2") + blue.ToString("X2")) : "");
+						bright = ((neighbourHex == "r2C1501") ? true : false);
+						Transform tTile;
 						// The corner pieces are chosen from which of the four neighbours are
 						// connected. The random switch always picks the same prefab here.
 						if (!bleft && !bup && bright && bdown)
@@ -995,13 +995,13 @@ public class engine : MonoBehaviour
 							switch (UnityEngine.Random.Range(0, 3))
 							{
 							case 0:
-								transform3 = Instantiate(prefabGroundEnding1DL);
+								tTile = Instantiate(prefabGroundEnding1DL);
 								break;
 							case 1:
-								transform3 = Instantiate(prefabGroundEnding1DL);
+								tTile = Instantiate(prefabGroundEnding1DL);
 								break;
 							default:
-								transform3 = Instantiate(prefabGroundEnding1DL);
+								tTile = Instantiate(prefabGroundEnding1DL);
 								break;
 							}
 						}
@@ -1012,13 +1012,13 @@ public class engine : MonoBehaviour
 								switch (UnityEngine.Random.Range(0, 3))
 								{
 								case 0:
-									transform3 = Instantiate(prefabGroundEnding1DR);
+									tTile = Instantiate(prefabGroundEnding1DR);
 									break;
 								case 1:
-									transform3 = Instantiate(prefabGroundEnding1DR);
+									tTile = Instantiate(prefabGroundEnding1DR);
 									break;
 								default:
-									transform3 = Instantiate(prefabGroundEnding1DR);
+									tTile = Instantiate(prefabGroundEnding1DR);
 									break;
 								}
 							}
@@ -1027,13 +1027,13 @@ public class engine : MonoBehaviour
 								switch (UnityEngine.Random.Range(0, 3))
 								{
 								case 0:
-									transform3 = Instantiate(prefabGroundEnding1UL);
+									tTile = Instantiate(prefabGroundEnding1UL);
 									break;
 								case 1:
-									transform3 = Instantiate(prefabGroundEnding1UL);
+									tTile = Instantiate(prefabGroundEnding1UL);
 									break;
 								default:
-									transform3 = Instantiate(prefabGroundEnding1UL);
+									tTile = Instantiate(prefabGroundEnding1UL);
 									break;
 								}
 							}
@@ -1042,13 +1042,13 @@ public class engine : MonoBehaviour
 								switch (UnityEngine.Random.Range(0, 3))
 								{
 								case 0:
-									transform3 = Instantiate(prefabGroundEnding1UR);
+									tTile = Instantiate(prefabGroundEnding1UR);
 									break;
 								case 1:
-									transform3 = Instantiate(prefabGroundEnding1UR);
+									tTile = Instantiate(prefabGroundEnding1UR);
 									break;
 								default:
-									transform3 = Instantiate(prefabGroundEnding1UR);
+									tTile = Instantiate(prefabGroundEnding1UR);
 									break;
 								}
 							}
@@ -1057,13 +1057,13 @@ public class engine : MonoBehaviour
 								switch (UnityEngine.Random.Range(0, 3))
 								{
 								case 0:
-									transform3 = Instantiate(prefabGroundEnding1UR);
+									tTile = Instantiate(prefabGroundEnding1UR);
 									break;
 								case 1:
-									transform3 = Instantiate(prefabGroundEnding1UR);
+									tTile = Instantiate(prefabGroundEnding1UR);
 									break;
 								default:
-									transform3 = Instantiate(prefabGroundEnding1UR);
+									tTile = Instantiate(prefabGroundEnding1UR);
 									break;
 								}
 							}
@@ -1072,13 +1072,13 @@ public class engine : MonoBehaviour
 								switch (UnityEngine.Random.Range(0, 3))
 								{
 								case 0:
-									transform3 = Instantiate(prefabGroundEnding1UL);
+									tTile = Instantiate(prefabGroundEnding1UL);
 									break;
 								case 1:
-									transform3 = Instantiate(prefabGroundEnding1UL);
+									tTile = Instantiate(prefabGroundEnding1UL);
 									break;
 								default:
-									transform3 = Instantiate(prefabGroundEnding1UL);
+									tTile = Instantiate(prefabGroundEnding1UL);
 									break;
 								}
 							}
@@ -1087,13 +1087,13 @@ public class engine : MonoBehaviour
 								switch (UnityEngine.Random.Range(0, 3))
 								{
 								case 0:
-									transform3 = Instantiate(prefabGroundEnding1DR);
+									tTile = Instantiate(prefabGroundEnding1DR);
 									break;
 								case 1:
-									transform3 = Instantiate(prefabGroundEnding1DR);
+									tTile = Instantiate(prefabGroundEnding1DR);
 									break;
 								default:
-									transform3 = Instantiate(prefabGroundEnding1DR);
+									tTile = Instantiate(prefabGroundEnding1DR);
 									break;
 								}
 							}
@@ -1102,13 +1102,13 @@ public class engine : MonoBehaviour
 								switch (UnityEngine.Random.Range(0, 3))
 								{
 								case 0:
-									transform3 = Instantiate(prefabGroundEnding1DL);
+									tTile = Instantiate(prefabGroundEnding1DL);
 									break;
 								case 1:
-									transform3 = Instantiate(prefabGroundEnding1DL);
+									tTile = Instantiate(prefabGroundEnding1DL);
 									break;
 								default:
-									transform3 = Instantiate(prefabGroundEnding1DL);
+									tTile = Instantiate(prefabGroundEnding1DL);
 									break;
 								}
 							}
@@ -1117,13 +1117,13 @@ public class engine : MonoBehaviour
 								switch (UnityEngine.Random.Range(0, 3))
 								{
 								case 0:
-									transform3 = Instantiate(prefabGroundEnding1Up);
+									tTile = Instantiate(prefabGroundEnding1Up);
 									break;
 								case 1:
-									transform3 = Instantiate(prefabGroundEnding2Up);
+									tTile = Instantiate(prefabGroundEnding2Up);
 									break;
 								default:
-									transform3 = Instantiate(prefabGroundEnding3Up);
+									tTile = Instantiate(prefabGroundEnding3Up);
 									break;
 								}
 							}
@@ -1132,86 +1132,86 @@ public class engine : MonoBehaviour
 								switch (UnityEngine.Random.Range(0, 3))
 								{
 								case 0:
-									transform3 = Instantiate(prefabGroundFull1);
+									tTile = Instantiate(prefabGroundFull1);
 									break;
 								case 1:
-									transform3 = Instantiate(prefabGroundFull2);
+									tTile = Instantiate(prefabGroundFull2);
 									break;
 								default:
-									transform3 = Instantiate(prefabGroundFull3);
+									tTile = Instantiate(prefabGroundFull3);
 									break;
 								}
 							}
 						}
-						transform3.position = vector;
+						tTile.position = cellPos;
 						continue;
 					}
 					case "#A57643":
 					{
-						Rock component4 = Instantiate(prefabRock1).gameObject.GetComponent<Rock>();
-						component4.transform.position = vector;
-						component4.tLimitDownLeft = transform;
-						component4.tLimitUpRight = transform2;
-						component4.typeRock = Rock.rockMove.IMMOBILE;
+						Rock rock = Instantiate(prefabRock1).gameObject.GetComponent<Rock>();
+						rock.transform.position = cellPos;
+						rock.tLimitDownLeft = tLimitDownLeft;
+						rock.tLimitUpRight = tLimitUpRight;
+						rock.typeRock = Rock.rockMove.IMMOBILE;
 						lvlNbRock1++;
 						continue;
 					}
 					case "#FF7B00":
 					{
-						Rock component4 = Instantiate(prefabRock1).gameObject.GetComponent<Rock>();
-						component4.transform.position = vector;
-						component4.tLimitDownLeft = transform;
-						component4.tLimitUpRight = transform2;
-						component4.typeRock = Rock.rockMove.LEFT;
+						Rock rock = Instantiate(prefabRock1).gameObject.GetComponent<Rock>();
+						rock.transform.position = cellPos;
+						rock.tLimitDownLeft = tLimitDownLeft;
+						rock.tLimitUpRight = tLimitUpRight;
+						rock.typeRock = Rock.rockMove.LEFT;
 						lvlNbRock1++;
 						continue;
 					}
 					case "#FF0000":
 					{
-						Rock component4 = Instantiate(prefabRock1).gameObject.GetComponent<Rock>();
-						component4.transform.position = vector;
-						component4.tLimitDownLeft = transform;
-						component4.tLimitUpRight = transform2;
-						component4.typeRock = Rock.rockMove.RIGHT;
+						Rock rock = Instantiate(prefabRock1).gameObject.GetComponent<Rock>();
+						rock.transform.position = cellPos;
+						rock.tLimitDownLeft = tLimitDownLeft;
+						rock.tLimitUpRight = tLimitUpRight;
+						rock.typeRock = Rock.rockMove.RIGHT;
 						lvlNbRock1++;
 						continue;
 					}
 					case "#875621":
-						Instantiate(prefabRock2).transform.position = vector;
+						Instantiate(prefabRock2).transform.position = cellPos;
 						lvlNbRock2++;
 						continue;
 					case "#623300":
-						Instantiate(prefabRock3).transform.position = vector;
+						Instantiate(prefabRock3).transform.position = cellPos;
 						lvlNbRock3++;
 						continue;
 					case "#F2FF00":
 					{
-						coin component3 = Instantiate(prefabCoinGold).gameObject.GetComponent<coin>();
-						component3.transform.position = vector + new Vector3(6f, -84f / 12f, 0f);
-						component3.fluid = usef;
-						component3.tLimitDownLeft = transform;
-						component3.tLimitUpRight = transform2;
-						component3.bAI = false;
+						coin goldCoin = Instantiate(prefabCoinGold).gameObject.GetComponent<coin>();
+						goldCoin.transform.position = cellPos + new Vector3(6f, -84f / 12f, 0f);
+						goldCoin.fluid = usef;
+						goldCoin.tLimitDownLeft = tLimitDownLeft;
+						goldCoin.tLimitUpRight = tLimitUpRight;
+						goldCoin.bAI = false;
 						lvlNbCoinGold++;
 						continue;
 					}
 					case "#C1C1C1":
 					{
-						coin component3 = Instantiate(prefabCoinSilver).gameObject.GetComponent<coin>();
-						component3.transform.position = vector + new Vector3(6f, -84f / 12f, 0f);
-						component3.fluid = usef;
-						component3.tLimitDownLeft = transform;
-						component3.tLimitUpRight = transform2;
-						component3.bAI = false;
+						coin silverCoin = Instantiate(prefabCoinSilver).gameObject.GetComponent<coin>();
+						silverCoin.transform.position = cellPos + new Vector3(6f, -84f / 12f, 0f);
+						silverCoin.fluid = usef;
+						silverCoin.tLimitDownLeft = tLimitDownLeft;
+						silverCoin.tLimitUpRight = tLimitUpRight;
+						silverCoin.bAI = false;
 						lvlNbCoinSilver++;
 						continue;
 					}
 					}
 				}
 			}
-			float num6 = (float)(lvlNbHomme * (int)SCORE_HUMAN + lvlNbAnimPas * (int)SCORE_ANIMAL + lvlNbHommeZombie * (int)SCORE_ZOMBIESPROTCH + lvlNbCoinGold * (int)SCORE_GOLDCOIN + lvlNbCoinSilver * (int)SCORE_GOLDCOIN + (int)scoreTimeInSec + (int)SCORE_NO_DAMAGE + (int)SCORE_NO_LANDING);
+			float maxScore = (float)(lvlNbHomme * (int)SCORE_HUMAN + lvlNbAnimPas * (int)SCORE_ANIMAL + lvlNbHommeZombie * (int)SCORE_ZOMBIESPROTCH + lvlNbCoinGold * (int)SCORE_GOLDCOIN + lvlNbCoinSilver * (int)SCORE_GOLDCOIN + (int)scoreTimeInSec + (int)SCORE_NO_DAMAGE + (int)SCORE_NO_LANDING);
 			// The highest score this level can give.
-			PlayerPrefs.SetInt("MAX" + currentLevel, (int)num6);
+			PlayerPrefs.SetInt("MAX" + currentLevel, (int)maxScore);
 			if (currentLevel == 0)
 			{
 				Camera.main.GetComponent<FollowCamera>().maxCamY = 0f;
