@@ -781,7 +781,7 @@ public class engine : MonoBehaviour
 					}
 					// Converts the pixel grid to world space: 12 units per column and 12.75 per
 					// row. For example, i=10 and row=40 give (12, 38.25).
-					Vector3 cellPos = new Vector3((float)i * 12f - 108f, (float)row * 12.75f - 471.75f, 0f);
+					Vector3 cellPos = new Vector3(i * 12f - 108f, row * 12.75f - 471.75f, 0f);
 					string hexColor = "#" + red.ToString("X2") + green.ToString("X2") + blue.ToString("X2");
 
 					// A pending run of ground tiles is closed when this pixel is not ground, when
@@ -1209,7 +1209,7 @@ public class engine : MonoBehaviour
 					}
 				}
 			}
-			float maxScore = (float)(lvlNbHomme * (int)SCORE_HUMAN + lvlNbAnimPas * (int)SCORE_ANIMAL + lvlNbHommeZombie * (int)SCORE_ZOMBIESPROTCH + lvlNbCoinGold * (int)SCORE_GOLDCOIN + lvlNbCoinSilver * (int)SCORE_GOLDCOIN + (int)scoreTimeInSec + (int)SCORE_NO_DAMAGE + (int)SCORE_NO_LANDING);
+			float maxScore = lvlNbHomme * (int)SCORE_HUMAN + lvlNbAnimPas * (int)SCORE_ANIMAL + lvlNbHommeZombie * (int)SCORE_ZOMBIESPROTCH + lvlNbCoinGold * (int)SCORE_GOLDCOIN + lvlNbCoinSilver * (int)SCORE_GOLDCOIN + (int)scoreTimeInSec + (int)SCORE_NO_DAMAGE + (int)SCORE_NO_LANDING;
 			// The highest score this level can give.
 			PlayerPrefs.SetInt("MAX" + currentLevel, (int)maxScore);
 			if (currentLevel == 0)
@@ -1557,9 +1557,9 @@ public class engine : MonoBehaviour
 	private void ActualizeScore()
 	{
 		scoreTotal = Human2._nbHuman2CatchUp * SCORE_HUMAN;
-		scoreTotal += (float)Human2._nbAnimal2CatchUp * SCORE_ANIMAL;
-		scoreTotal += (float)Human2._nbHuman2ZSprotch * SCORE_ZOMBIESPROTCH;
-		scoreTotal += (float)coin._nbGoldCatch * SCORE_GOLDCOIN;
+		scoreTotal += Human2._nbAnimal2CatchUp * SCORE_ANIMAL;
+		scoreTotal += Human2._nbHuman2ZSprotch * SCORE_ZOMBIESPROTCH;
+		scoreTotal += coin._nbGoldCatch * SCORE_GOLDCOIN;
 	}
 
 	private IEnumerator hideCanvasGeneral()
