@@ -929,7 +929,7 @@ public class engine : MonoBehaviour
 						}
 						alpha = (int)(piskup.a * 256f);
 						string neighbourHex = ((alpha == 256) ? ("u" + red.ToString("X2") + green.ToString("X2") + blue.ToString("X2")) : "");
-						bup = ((neighbourHex == "u2C1501") ? true : false);
+						bup = neighbourHex == "u2C1501";
 						piskdown = piskel.GetPixel(i, row + 1);
 						red = (int)(piskdown.r * 256f);
 						if (red == 256)
@@ -948,7 +948,7 @@ public class engine : MonoBehaviour
 						}
 						alpha = (int)(piskdown.a * 256f);
 						neighbourHex = ((alpha == 256) ? ("d" + red.ToString("X2") + green.ToString("X2") + blue.ToString("X2")) : "");
-						bdown = ((neighbourHex == "d2C1501") ? true : false);
+						bdown = neighbourHex == "d2C1501";
 						piskleft = piskel.GetPixel(i - 1, row);
 						red = (int)(piskleft.r * 256f);
 						if (red == 256)
@@ -967,7 +967,7 @@ public class engine : MonoBehaviour
 						}
 						alpha = (int)(piskleft.a * 256f);
 						neighbourHex = ((alpha == 256) ? ("l" + red.ToString("X2") + green.ToString("X2") + blue.ToString("X2")) : "");
-						bleft = ((neighbourHex == "l2C1501") ? true : false);
+						bleft = neighbourHex == "l2C1501";
 						piskright = piskel.GetPixel(i + 1, row);
 						red = (int)(piskright.r * 256f);
 						if (red == 256)
@@ -986,7 +986,7 @@ public class engine : MonoBehaviour
 						}
 						alpha = (int)(piskright.a * 256f);
 						neighbourHex = ((alpha == 256) ? ("r" + red.ToString("X2") + green.ToString("X2") + blue.ToString("X2")) : "");
-						bright = ((neighbourHex == "r2C1501") ? true : false);
+						bright = neighbourHex == "r2C1501";
 						Transform tTile;
 						// The corner pieces are chosen from which of the four neighbours are
 						// connected. The random switch always picks the same prefab here.
