@@ -492,20 +492,20 @@ public class engine : MonoBehaviour
 		// failure.
 		if ((int)perso >= 0 && (int)perso < psc.ProfilShips.Length)
 		{
-			Rigidbody2D component = newplayer.gameObject.GetComponent<Rigidbody2D>();
-			newPlayer component2 = newplayer.gameObject.GetComponent<newPlayer>();
-			component2.eng = this;
-			component2.centerZone = psc.ProfilShips[(int)perso].centerZone;
-			component2.attackAngle = psc.ProfilShips[(int)perso].AngleAttaque;
-			component2.power = psc.ProfilShips[(int)perso].power;
+			Rigidbody2D rb = newplayer.gameObject.GetComponent<Rigidbody2D>();
+			newPlayer player = newplayer.gameObject.GetComponent<newPlayer>();
+			player.eng = this;
+			player.centerZone = psc.ProfilShips[(int)perso].centerZone;
+			player.attackAngle = psc.ProfilShips[(int)perso].AngleAttaque;
+			player.power = psc.ProfilShips[(int)perso].power;
 			percentPara = psc.ProfilShips[(int)perso].percentPara;
-			component2.percentChoc = psc.ProfilShips[(int)perso].percentChoc;
+			player.percentChoc = psc.ProfilShips[(int)perso].percentChoc;
 			// Maps percentChoc 0..1 onto 65..150. For example, 0.5 gives 107.5.
-			component2.valueLimitFromPercentChoc = Mathf.Lerp(65f, 150f, psc.ProfilShips[(int)perso].percentChoc);
-			component2.power = psc.ProfilShips[(int)perso].power;
-			component.mass = psc.ProfilShips[(int)perso].RgB2D_Mass;
-			component.drag = psc.ProfilShips[(int)perso].RgB2D_Drag;
-			component.gravityScale = psc.ProfilShips[(int)perso].RgB2D_GravityScale;
+			player.valueLimitFromPercentChoc = Mathf.Lerp(65f, 150f, psc.ProfilShips[(int)perso].percentChoc);
+			player.power = psc.ProfilShips[(int)perso].power;
+			rb.mass = psc.ProfilShips[(int)perso].RgB2D_Mass;
+			rb.drag = psc.ProfilShips[(int)perso].RgB2D_Drag;
+			rb.gravityScale = psc.ProfilShips[(int)perso].RgB2D_GravityScale;
 			targetScaleNP = 1f;
 			return true;
 		}
@@ -1243,8 +1243,8 @@ public class engine : MonoBehaviour
 				waitGameState -= Time.deltaTime;
 				// The "ready" text pulses with a sine over the 2-second wait, never below scale 1.
 				// For example, at 2 s, 1.25*sin(2) is about 1.14.
-				float num7 = 1.25f * Mathf.Sin(waitGameState);
-				textTime2.transform.localScale = new Vector3(Mathf.Max(1f, num7), Mathf.Max(1f, num7), 1f);
+				float pulse = 1.25f * Mathf.Sin(waitGameState);
+				textTime2.transform.localScale = new Vector3(Mathf.Max(1f, pulse), Mathf.Max(1f, pulse), 1f);
 			}
 			else
 			{
@@ -1364,8 +1364,8 @@ public class engine : MonoBehaviour
 			}
 			// Splits the rounded-up seconds. For example, 125.3 gives 126, which becomes 2 minutes
 			// and 6 seconds, shown as "02:06".
-			int num7 = (int)Mathf.Ceil(scoreTimeInSec) % 60;
-			int num8 = ((int)Mathf.Ceil(scoreTimeInSec) - num7) / 60;
+			int seconds = (int)Mathf.Ceil(scoreTimeInSec) % 60;
+			int minutes = ((int)Mathf.Ceil(scoreTimeInSec) - seconds) / 60;
 			if (Mathf.Ceil(scoreTimeInSec) < 11f)
 			{
 				// True only on the frame where the rounded-up second has just dropped by one. The
@@ -1377,8 +1377,8 @@ public class engine : MonoBehaviour
 				}
 				else
 				{
-					float num9 = Mathf.Lerp(textTime2.transform.localScale.x, 1f, 2f * Time.deltaTime);
-					textTime2.transform.localScale = new Vector3(num9, num9, 1f);
+					float scale = Mathf.Lerp(textTime2.transform.localScale.x, 1f, 2f * Time.deltaTime);
+					textTime2.transform.localScale = new Vector3(scale, scale, 1f);
 				}
 				if (textTime2.text == "0")
 				{
@@ -1404,7 +1404,7 @@ public class engine : MonoBehaviour
 			}
 			else if (Mathf.Ceil(scoreTimeInSecOld) == 1f + Mathf.Ceil(scoreTimeInSec))
 			{
-				textTime2.text = num8.ToString("D2") + ":" + num7.ToString("D2");
+				textTime2.text = minutes.ToString("D2") + ":" + seconds.ToString("D2");
 			}
 			if (lapsInRed > 0f)
 			{
@@ -1418,39 +1418,39 @@ public class engine : MonoBehaviour
 				{
 					// ceil(lapsInRed*10) changes parity every 0.1 s, so the colour switches
 					// between red and yellow ten times a second.
-					int num10 = (int)Mathf.Ceil(lapsInRed * 10f);
-					textTime2.color = ((num10 % 2 == 1) ? new Color(1f, 0f, 0f, 1f) : new Color(1f, 0.9176f, 0f, 1f));
+					int tenths = (int)Mathf.Ceil(lapsInRed * 10f);
+					textTime2.color = ((tenths % 2 == 1) ? new Color(1f, 0f, 0f, 1f) : new Color(1f, 0.9176f, 0f, 1f));
 				}
 			}
-			bool flag = false;
+			bool bHumansDone = false;
 			if (Human2._nbHuman2AloneInLevel == 0)
 			{
-				flag = true;
+				bHumansDone = true;
 			}
-			bool flag2 = false;
+			bool bGoldDone = false;
 			if (coin._nbGoldCatch >= _ObjNbGoldCoins)
 			{
-				flag2 = true;
+				bGoldDone = true;
 			}
-			bool flag3 = false;
+			bool bSilverDone = false;
 			if (coin._nbSilverCatch >= _ObjNbSilverCoins)
 			{
-				flag3 = true;
+				bSilverDone = true;
 			}
-			bool flag4 = false;
+			bool bAnimalsDone = false;
 			if (Human2._nbAnimal2AloneInLevel == 0)
 			{
-				flag4 = true;
+				bAnimalsDone = true;
 			}
-			bool flag5 = false;
+			bool bZombiesDone = false;
 			// The zombie objective counts caught plus squashed zombies, minus humans zombified.
 			if (Human2._nbHuman2ZC + Human2._nbHuman2ZSprotch - Human2._nbHuman2Zombified >= _ObjNbZombies)
 			{
-				flag5 = true;
+				bZombiesDone = true;
 			}
 			// The stage is clear only when every objective is met. Uncaught humans or animals keep
 			// it running.
-			if (flag & flag2 & flag3 & flag4 & flag5)
+			if (bHumansDone & bGoldDone & bSilverDone & bAnimalsDone & bZombiesDone)
 			{
 				switch (Application.systemLanguage)
 				{
@@ -1481,8 +1481,8 @@ public class engine : MonoBehaviour
 		case _GameSateFSM.waitDebriefStart:
 		{
 			// Eases the ship toward targetScaleNP, which EndOfLevel sets to 1.5.
-			float num11 = Mathf.Lerp(pl.localScale.x, targetScaleNP, Time.deltaTime);
-			pl.localScale = Vector3.one * num11;
+			float scale = Mathf.Lerp(pl.localScale.x, targetScaleNP, Time.deltaTime);
+			pl.localScale = Vector3.one * scale;
 			mix();
 			if (waitGameState > 0f)
 			{
@@ -1632,11 +1632,11 @@ public class engine : MonoBehaviour
 		// waitDebriefStart.
 		_GameState = _GameSateFSM.waitDebriefStart;
 		waitGameState = 6f;
-		newPlayer component = pl.gameObject.GetComponent<newPlayer>();
-		component.gameObject.layer = 24;
-		if (component.GOHooker != null)
+		newPlayer player = pl.gameObject.GetComponent<newPlayer>();
+		player.gameObject.layer = 24;
+		if (player.GOHooker != null)
 		{
-			component.GOHooker.GetComponent<CircleCollider2D>().enabled = false;
+			player.GOHooker.GetComponent<CircleCollider2D>().enabled = false;
 		}
 		audioMixerVolumeTarget = -80f;
 		// Sets a slower music fade toward silence.
