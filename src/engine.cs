@@ -526,8 +526,7 @@ public class engine : MonoBehaviour
 			sprBkgFAR.sprite = Resources.Load<Sprite>("BackgroundsPNG/" + pc.Profils[curlev].BkgFAR);
 			sprBkgNEAR.sprite = Resources.Load<Sprite>("BackgroundsPNG/" + pc.Profils[curlev].BkgNEAR);
 			sprBkgCLOSE.sprite = Resources.Load<Sprite>("BackgroundsPNG/" + pc.Profils[curlev].BkgCLOSE);
-			AudioClip clip = Resources.Load<AudioClip>("BackgroundMusics/" + pc.Profils[curlev].BkgMusic);
-			audioMusic.clip = clip;
+			audioMusic.clip = Resources.Load<AudioClip>("BackgroundMusics/" + pc.Profils[curlev].BkgMusic);
 			audioMixerVolumeTarget = 0f;
 			audioMixerVolumeTargetSpeed = 0.5f;
 			audioMixerVolume = -80f;
@@ -1713,8 +1712,7 @@ public class engine : MonoBehaviour
 		hudPause.FragHit();
 		// Uses realtime because timeScale is 0 while paused.
 		yield return new WaitForSecondsRealtime(2f);
-		Scene scene = SceneManager.GetActiveScene();
-		yield return StartCoroutine(loadInGameScene(scene.name));
+		yield return StartCoroutine(loadInGameScene(SceneManager.GetActiveScene().name));
 	}
 
 	public void btMainMenuConfirmed()
@@ -1793,8 +1791,7 @@ public class engine : MonoBehaviour
 	{
 		// Waits 0.65 s, then appends one character every 0.005 s.
 		yield return new WaitForSeconds(65f / 100f);
-		char[] array = message.ToCharArray();
-		foreach (char c in array)
+		foreach (char c in message.ToCharArray())
 		{
 			textDialog.text += c;
 			yield return new WaitForSeconds(0.005f);
