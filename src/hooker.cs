@@ -23,9 +23,9 @@ public class hooker : MonoBehaviour
     {
         // Expected hierarchy: player / anchor / this hook, with chain links as siblings tagged
         // TagChain.
-        var rhook = gameObject.transform.parent;    //tp/AnchorHandle/Hook
-        tPlayer = rhook.parent;        //tp
-        foreach (Transform child in rhook)
+        var tAnchorHandle = gameObject.transform.parent;    //tp/AnchorHandle/Hook
+        tPlayer = tAnchorHandle.parent;        //tp
+        foreach (Transform child in tAnchorHandle)
         {
             if (child.tag == "TagChain")
                 child.localPosition = Vector3.zero;
@@ -42,12 +42,12 @@ public class hooker : MonoBehaviour
         if (bSleep || bGrabbing) return;
         // Each 3.75 degrees of z rotation selects a sprite index, centred at 3 and clamped to
         // 0..6. Angles near 360 are read as small negative ones.
-        int TargetAngle = Mathf.Clamp(3 + Mathf.RoundToInt(Mathf.DeltaAngle(0f, gameObject.transform.eulerAngles.z) / 3.75f), 0, 6);
+        int idSprite = Mathf.Clamp(3 + Mathf.RoundToInt(Mathf.DeltaAngle(0f, gameObject.transform.eulerAngles.z) / 3.75f), 0, 6);
         // Exactly one sprite stays active; Grapin must hold at least 7 entries, or some angles
         // show none.
         for (int i = 0; i != Grapin.Length; i++)//change les sprites
         {
-            if (i == TargetAngle)
+            if (i == idSprite)
                 Grapin[i].SetActive(true);
             else
                 Grapin[i].SetActive(false);
