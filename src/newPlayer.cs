@@ -129,8 +129,7 @@ public class newPlayer : MonoBehaviour {
         int rotZValue;
         // cumulRotZ is rounded and offset by 3 so index 3 is the upright sprite and 0 to 6 cover
         // the tilt frames; Ship needs at least 7 entries.
-        int xlerp = Mathf.RoundToInt(cumulRotZ);
-        rotZValue = Mathf.Clamp(3 + xlerp, 0, 6);
+        rotZValue = Mathf.Clamp(3 + Mathf.RoundToInt(cumulRotZ), 0, 6);
 
         if (lapsNext > 0)
         {
@@ -291,11 +290,11 @@ public class newPlayer : MonoBehaviour {
             bGrounded = false;
         }
 
-        Vector3 v3Velocity = (Vector3)r2d2.velocity;
-        Vector3 v3Position = (Vector3)r2d2.position;
+        Vector3 v3Velocity = r2d2.velocity;
+        Vector3 v3Position = r2d2.position;
         Vector3 v3BodyPosition = gameObject.transform.position;
 
-        bool yes = false, yesPositionChoc = false;
+        bool bSetVelocity = false, bSetPosition = false;
         // interaction in game : 
         if (engine._GameState == engine._GameSateFSM.Playing && Input.GetMouseButton(0))
         {
@@ -304,7 +303,7 @@ public class newPlayer : MonoBehaviour {
             Vector3 screen_point = cam.WorldToScreenPoint(v3BodyPosition);
 
             // A press on the right half tilts by -attackAngle, the left half by +attackAngle.
-            if (Input.mousePosition.x > ((float)Screen.width * 0.5f))
+            if (Input.mousePosition.x > (Screen.width * 0.5f))
                 targetRotation = -attackAngle;
             else
                 targetRotation = attackAngle;
@@ -394,8 +393,8 @@ public class newPlayer : MonoBehaviour {
                 // The craft drifts toward x = 0 while losing; the horizontal speed was zeroed
                 // above.
                 v3Position = v3BodyPosition = Vector3.Lerp(v3BodyPosition, new Vector3(0, v3BodyPosition.y, v3BodyPosition.z), Time.fixedDeltaTime);
-                yes = true;
-                yesPositionChoc = true;
+                bSetVelocity = true;
+                bSetPosition = true;
             }
             // interaction in the choc phase : + endTime  : 
             else
@@ -417,8 +416,8 @@ public class newPlayer : MonoBehaviour {
         {
             v3Velocity = new Vector3(v3Velocity.x, 0f);
             v3Position = new Vector3(v3Position.x, limitTopRight.position.y);
-            yes = true;
-            yesPositionChoc = true;
+            bSetVelocity = true;
+            bSetPosition = true;
         }
         else if (v3BodyPosition.y < limitDownLeft.position.y)
         {
@@ -427,44 +426,44 @@ public class newPlayer : MonoBehaviour {
             Crash();
             v3Velocity = new Vector3(0f, 0f);
             v3Position = new Vector3(v3Position.x, limitDownLeft.position.y);
-            yes = true;
-            yesPositionChoc = true;
+            bSetVelocity = true;
+            bSetPosition = true;
         }
 
         if (v3BodyPosition.x < limitDownLeft.position.x)
         {
             v3Velocity = new Vector3(0f, v3Velocity.y);
             v3Position = new Vector3(limitDownLeft.position.x, v3Position.y);
-            yes = true;
-            yesPositionChoc = true;
+            bSetVelocity = true;
+            bSetPosition = true;
         }
         else if (v3BodyPosition.x > limitTopRight.position.x)
         {
             v3Velocity = new Vector3(0f, v3Velocity.y);
             v3Position = new Vector3(limitTopRight.position.x, v3Position.y);
-            yes = true;
-            yesPositionChoc = true;
+            bSetVelocity = true;
+            bSetPosition = true;
         }
         // Tested on the live velocity, but the clamp rescales v3Velocity, which may already be
         // zeroed on an axis by the bound checks.
         if (r2d2.velocity.sqrMagnitude > maxSqrSpeed)
         {
             v3Velocity = v3Velocity.normalized * maxSpeed;
-            yes = true;
+            bSetVelocity = true;
         }
 
         // leaving emplacement defined :
-        if (yes)
+        if (bSetVelocity)
         {
             r2d2.velocity = v3Velocity;
         }
         // leaving emplacement defined :
-        if (yesPositionChoc)
+        if (bSetPosition)
         {
             r2d2.position = v3BodyPosition = v3Position;
         }
         // Being pushed into a bound while against a moving rock sets the score time to -1.
-        if (yesPositionChoc && bRockColl) eng.scoreTimeInSec = -1;
+        if (bSetPosition && bRockColl) eng.scoreTimeInSec = -1;
 
         // Squared speed as a 0 to 1 fraction; half of maxSpeed gives 0.25.
         rigvelmag01 = Mathf.Clamp01(Mathf.Clamp(v3Velocity.sqrMagnitude, 0, maxSqrSpeed) / maxSqrSpeed);
