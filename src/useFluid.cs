@@ -155,12 +155,12 @@ public class useFluid : MonoBehaviour
             u[CellX] = v[CellX] = d[CellX] = 0.0f;
         }
         // Index 0 is the player; the others are enemy sources. tEnergySources must hold at least
-        // NbEnergySourceMax entries, because entry posfluid is read without a check.
-        for (int posfluid = 0; posfluid < NbEnergySourceMax; posfluid++)
+        // NbEnergySourceMax entries, because entry idSource is read without a check.
+        for (int idSource = 0; idSource < NbEnergySourceMax; idSource++)
         {
            
 
-            if (posfluid == 0)
+            if (idSource == 0)
             {
                 pos = new Vector3(tEnergySources[0].position.x, tEnergySources[0].position.y, tEnergySources[0].position.z);
 
@@ -244,17 +244,17 @@ public class useFluid : MonoBehaviour
             {
                 // Each enemy source toggles on a random 0.1–0.3 s timer and emits only while its
                 // flag is false.
-                lapsEnergySources[posfluid] -= Time.deltaTime;
-                if (lapsEnergySources[posfluid] <= 0f)
+                lapsEnergySources[idSource] -= Time.deltaTime;
+                if (lapsEnergySources[idSource] <= 0f)
                 {
-                    lapsEnergySources[posfluid] = UnityEngine.Random.Range(0.1f, 0.3f);
-                    bEnergySources[posfluid] = !bEnergySources[posfluid];
+                    lapsEnergySources[idSource] = UnityEngine.Random.Range(0.1f, 0.3f);
+                    bEnergySources[idSource] = !bEnergySources[idSource];
                 }
-                if (bEnergySources[posfluid] == false)
+                if (bEnergySources[idSource] == false)
                 {
-                    pos = tEnergySources[posfluid].position;
-                    CellX = Mathf.CeilToInt(GridWidth * (tEnergySources[posfluid].position.x - tPosMin.position.x) / (tPosMax.position.x - tPosMin.position.x)) ;
-                    CellY = Mathf.CeilToInt(GridHeight * (tEnergySources[posfluid].position.y - tPosMin.position.y) / (tPosMax.position.y - tPosMin.position.y)) ;
+                    pos = tEnergySources[idSource].position;
+                    CellX = Mathf.CeilToInt(GridWidth * (tEnergySources[idSource].position.x - tPosMin.position.x) / (tPosMax.position.x - tPosMin.position.x)) ;
+                    CellY = Mathf.CeilToInt(GridHeight * (tEnergySources[idSource].position.y - tPosMin.position.y) / (tPosMax.position.y - tPosMin.position.y)) ;
                     if (CellX >= 0 && CellX < GridWidth && CellY >= 0 && CellY < GridHeight)
                     {
                         k = CellX + (GridWidth + 2) * CellY;
@@ -262,11 +262,11 @@ public class useFluid : MonoBehaviour
 
                         // Velocity is the previous position minus the current one, which pushes
                         // against the source's own motion.
-                        u[k] = forceEnemy * (_pos0[posfluid].x - pos.x);
-                        v[k] = forceEnemy * (_pos0[posfluid].y - pos.y);
+                        u[k] = forceEnemy * (_pos0[idSource].x - pos.x);
+                        v[k] = forceEnemy * (_pos0[idSource].y - pos.y);
                         d[k] = this.source;
 
-                        _pos0[posfluid] = pos;
+                        _pos0[idSource] = pos;
                     }
 
                 }
@@ -282,7 +282,7 @@ public class useFluid : MonoBehaviour
         // GridHeight 300 and the camera on row 150, rows 86..185 are drawn.
         idLineRef = (idLineScroll - 64);
         if (idLineRef < 0) idLineRef = 0;
-        int idPlayer;
+        int idCell;
         float alpha, value;
         for (int i = 0; i < GridWidth; i++)
         {
@@ -292,13 +292,13 @@ public class useFluid : MonoBehaviour
             int j = i;
             for (; nj < GridHeight; nj++)
             {
-                idPlayer = (i + 1) + (GridWidth + 2) * (nj + 1);
+                idCell = (i + 1) + (GridWidth + 2) * (nj + 1);
                 // Decay applies to every row, not just the drawn ones, and only on frames that
                 // draw. After 25 draws density keeps 0.96^25 ≈ 0.36.
-                _dens[idPlayer] *= 0.96f;
+                _dens[idCell] *= 0.96f;
                 if (nj >= idLineRef && nj < idLineRef + GridHeight / 3)
                 {
-                    value = _dens[idPlayer];
+                    value = _dens[idCell];
 
                     // Density at or below 0.1 is fully transparent, and the rest rounds up to
                     // tenths. For example, 0.43 gives 0.33, which gives 0.4.
@@ -326,7 +326,7 @@ public class useFluid : MonoBehaviour
         idLinePlayer = Mathf.CeilToInt(GridHeight * (tEnergySources[0].position.y - tPosMin.position.y) / (tPosMax.position.y - tPosMin.position.y));
         idLineRef = (idLineScroll - 64);
         if (idLineRef < 0) idLineRef = 0;
-        int idPlayer;
+        int idCell;
         float alpha, value;
         for (int i = 0; i < GridWidth; i++)
         {
@@ -334,11 +334,11 @@ public class useFluid : MonoBehaviour
             int j = i;
             for (; nj < GridHeight; nj++)
             {
-                idPlayer = (i + 1) + (GridWidth + 2) * (nj + 1);
+                idCell = (i + 1) + (GridWidth + 2) * (nj + 1);
                 
                 if (nj >= idLineRef && nj < idLineRef + GridHeight / 3)
                 {
-                    value = _dens[idPlayer];
+                    value = _dens[idCell];
 
                     alpha = Mathf.Clamp(value, 0.1f, 1.0f + 0.1f) - 0.1f; alpha = Mathf.CeilToInt(alpha * 10f) / 10f;
                     if (value > 1f) value = 1f - 0.125f * Mathf.Clamp(value, 1f, 1f + 3f);
@@ -409,36 +409,36 @@ public class useFluid : MonoBehaviour
     {
         int size = (GridWidth + 2) * (GridHeight + 2);
 
-        for (int myChar = 0; myChar < size; myChar++)
+        for (int idCell = 0; idCell < size; idCell++)
         {
-            x[myChar] += dt*s[myChar];
+            x[idCell] += dt*s[idCell];
         }
     }
 
     // applies boundary condisitions
     void SetBnd (int b, ref float[] x)
     {
-        int Nadd1 = GridWidth + 2;
+        int rowLength = GridWidth + 2;
         for (int j = 1; j <= GridHeight; j++)
         {
-            x[Nadd1 * j] = b == 1 ? -x[1 + Nadd1 * j] : x[1 + Nadd1 * j];
-            x[GridWidth + 1 + Nadd1 * j] = b == 1 ? -x[GridWidth + Nadd1 * j] : x[GridWidth + Nadd1 * j];
+            x[rowLength * j] = b == 1 ? -x[1 + rowLength * j] : x[1 + rowLength * j];
+            x[GridWidth + 1 + rowLength * j] = b == 1 ? -x[GridWidth + rowLength * j] : x[GridWidth + rowLength * j];
         }
         for (int i = 1; i <= GridWidth; i++)
         {
-            x[i] = b == 2 ? -x[i + Nadd1] : x[i + Nadd1];
-            x[i + Nadd1 * (GridHeight + 1)] = b == 2 ? -x[i + Nadd1 * GridHeight] : x[i + Nadd1 * GridHeight];
+            x[i] = b == 2 ? -x[i + rowLength] : x[i + rowLength];
+            x[i + rowLength * (GridHeight + 1)] = b == 2 ? -x[i + rowLength * GridHeight] : x[i + rowLength * GridHeight];
         }
-        x[0] = 0.5f * (x[1] + x[Nadd1]);
-        x[0 + Nadd1 * (GridHeight + 1)] = 0.5f * (x[1 + Nadd1 * (GridHeight + 1)] + x[0 + Nadd1 * (GridHeight)]);
-        x[GridWidth + 1] = 0.5f * (x[GridWidth] + x[GridWidth + 1 + Nadd1]);
-        x[GridWidth + 1 + Nadd1 * (GridHeight + 1)] = 0.5f * (x[GridWidth + Nadd1 * (GridHeight + 1)] + x[GridWidth + 1 + Nadd1 * GridHeight]);
+        x[0] = 0.5f * (x[1] + x[rowLength]);
+        x[0 + rowLength * (GridHeight + 1)] = 0.5f * (x[1 + rowLength * (GridHeight + 1)] + x[0 + rowLength * (GridHeight)]);
+        x[GridWidth + 1] = 0.5f * (x[GridWidth] + x[GridWidth + 1 + rowLength]);
+        x[GridWidth + 1 + rowLength * (GridHeight + 1)] = 0.5f * (x[GridWidth + rowLength * (GridHeight + 1)] + x[GridWidth + 1 + rowLength * GridHeight]);
     }
 
     // ガウスザイデル法による反復計算
     private void LinSolve(int b, ref float[] x, ref float[] x0, float a, float c)
     {
-        int release;
+        int idCell;
         float cReciprocal = 1f / c;
 
         // Only two Gauss-Seidel passes are made, which gives a rough solve. Each extra pass costs
@@ -449,10 +449,10 @@ public class useFluid : MonoBehaviour
             {
                 for (int j = 1; j <= GridHeight; j++)
                 {
-                    release = i + Nadd2 * j;
+                    idCell = i + Nadd2 * j;
                     // Updated in place, so later cells already use the new values of earlier
                     // neighbours.
-                    x[release] = (x0[release] + a * (x[i - 1 + Nadd2 * j] + x[i + 1 + Nadd2 * j] + x[i + Nadd2 * (j - 1)] + x[i + Nadd2 * (j + 1)])) * cReciprocal;
+                    x[idCell] = (x0[idCell] + a * (x[i - 1 + Nadd2 * j] + x[i + 1 + Nadd2 * j] + x[i + Nadd2 * (j - 1)] + x[i + Nadd2 * (j + 1)])) * cReciprocal;
                 }
             }
             SetBnd(b, ref x);
@@ -477,15 +477,15 @@ public class useFluid : MonoBehaviour
         float dt0 = dt * this.GridWidth;
 
         {
-            int itwo;
+            int idCell;
             for (int i = 1; i <= GridWidth; i++)
             {
                 for (int j = 1; j <= GridHeight; j ++)
                 {
 
-                    itwo = i + (GridWidth + 2) * j;
+                    idCell = i + (GridWidth + 2) * j;
                     
-                    x = i - dt0 * u[itwo]; y = j - dt0 * v[itwo];
+                    x = i - dt0 * u[idCell]; y = j - dt0 * v[idCell];
 
                     // Clamping the traced point to [0.5, N + 0.5] keeps i0..i1 and j0..j1 inside
                     // the array, including the border.
@@ -497,7 +497,7 @@ public class useFluid : MonoBehaviour
                     s1 = x - i0; s0 = 1 - s1;
                     t1 = y - j0; t0 = 1 - t1;
 
-                    d[itwo] = s0 * (t0*d0[i0 + Nadd2*j0]+ t1* d0[i0 + Nadd2 * j1]) + s1 * (t0 * d0[i1 + Nadd2 * j0] + t1 * d0[i1 + Nadd2 * j1]);
+                    d[idCell] = s0 * (t0*d0[i0 + Nadd2*j0]+ t1* d0[i0 + Nadd2 * j1]) + s1 * (t0 * d0[i1 + Nadd2 * j0] + t1 * d0[i1 + Nadd2 * j1]);
 
                 }
             }
@@ -508,17 +508,17 @@ public class useFluid : MonoBehaviour
     // Helmholtz-Hodge分解する
     private void Project(ref float[] u, ref float[] v, ref float[] p, ref float[] div)
     {
-        int integI, integJ;
+        int i, j;
         // Divergence is divided by the mean of the two dimensions. For example, 64 x 192 divides
         // by 128.
-        float NYandNY2 = 1f/((GridWidth + GridHeight) * 0.5f);
-        for (integI = 1; integI <= GridWidth; integI ++)
+        float meanSizeReciprocal = 1f/((GridWidth + GridHeight) * 0.5f);
+        for (i = 1; i <= GridWidth; i ++)
         {
-            for (integJ = 1; integJ <= GridHeight; integJ ++)
+            for (j = 1; j <= GridHeight; j ++)
             {
-                div[integI + Nadd2 * integJ] = -0.5f * (u[integI + 1 + Nadd2 * integJ] - u[integI - 1 + Nadd2 * integJ]
-                    + v[integI + Nadd2 * (integJ + 1)] - v[integI + Nadd2 * (integJ - 1)]) * NYandNY2;
-                p[integI + Nadd2 * integJ] = 0;
+                div[i + Nadd2 * j] = -0.5f * (u[i + 1 + Nadd2 * j] - u[i - 1 + Nadd2 * j]
+                    + v[i + Nadd2 * (j + 1)] - v[i + Nadd2 * (j - 1)]) * meanSizeReciprocal;
+                p[i + Nadd2 * j] = 0;
             }
         }
 
@@ -528,15 +528,15 @@ public class useFluid : MonoBehaviour
 
         float n = 5* GridWidth;
         {
-            int v2;
+            int idCell;
 
-            for (integI = 1; integI <= GridWidth; integI ++)
+            for (i = 1; i <= GridWidth; i ++)
             {
-                for (integJ = 1; integJ <= GridHeight; integJ++)
+                for (j = 1; j <= GridHeight; j++)
                 {
-                    v2 = integI + Nadd2 * integJ;
-                    u[v2] -= n* (  p[integI + 1 + (GridWidth + 2) * integJ] - p[integI - 1 + (GridWidth + 2) * integJ] );
-                    v[v2] -= n * ( p[integI + (GridWidth + 2) * (integJ + 1)] - p[integI + (GridWidth + 2) * (integJ - 1)] );
+                    idCell = i + Nadd2 * j;
+                    u[idCell] -= n* (  p[i + 1 + (GridWidth + 2) * j] - p[i - 1 + (GridWidth + 2) * j] );
+                    v[idCell] -= n * ( p[i + (GridWidth + 2) * (j + 1)] - p[i + (GridWidth + 2) * (j - 1)] );
                 }
             }
         }
