@@ -250,7 +250,7 @@ public class useFluid : MonoBehaviour
                     lapsEnergySources[idSource] = UnityEngine.Random.Range(0.1f, 0.3f);
                     bEnergySources[idSource] = !bEnergySources[idSource];
                 }
-                if (bEnergySources[idSource] == false)
+                if (!bEnergySources[idSource])
                 {
                     pos = tEnergySources[idSource].position;
                     CellX = Mathf.CeilToInt(GridWidth * (tEnergySources[idSource].position.x - tPosMin.position.x) / (tPosMax.position.x - tPosMin.position.x)) ;
