@@ -1902,22 +1902,22 @@ public class Human2 : MonoBehaviour
         else
         if (coll.gameObject.layer == 8 || coll.gameObject.layer == 24)
         {
-            newPlayer P = coll.gameObject.GetComponent<newPlayer>();
+            newPlayer player = coll.gameObject.GetComponent<newPlayer>();
 
             // The first free slot is used. If none is null the loop stops at the last index and
             // overwrites it. The global catch count is checked against the slot count first.
-            if( bPickable && !bAnimal && _nbHuman2CatchUp < P.human2Picked.Length && !bEjecting )
+            if( bPickable && !bAnimal && _nbHuman2CatchUp < player.human2Picked.Length && !bEjecting )
             {
-                int nbHuman2Picked = 0;
-                for (; nbHuman2Picked < P.human2Picked.Length-1; nbHuman2Picked++ )
+                int idSlot = 0;
+                for (; idSlot < player.human2Picked.Length-1; idSlot++ )
                 {
-                    if( P.human2Picked[nbHuman2Picked] == null )
+                    if( player.human2Picked[idSlot] == null )
                     {
                         break;
                     }
                 }
 
-                P.human2Picked[nbHuman2Picked] = gameObject;
+                player.human2Picked[idSlot] = gameObject;
 
                 // Zombies touching layer 24 take a slot but get no score or state change.
                 if( !bZ || coll.gameObject.layer != 24 )
@@ -1955,10 +1955,10 @@ public class Human2 : MonoBehaviour
                     }
 
                     // Each scoring pick restarts the player's blink and scoop feedback.
-                    P.lapsNext = 1.0f;
+                    player.lapsNext = 1.0f;
                     newPlayer._bScooping = true;
-                    P.lapsBlink = newPlayer.TIMELAPSBLINKSCOOP;
-                    P.lapsBlinkSpeed = newPlayer.TIMELAPSBLINKSCOOPSPEED;
+                    player.lapsBlink = newPlayer.TIMELAPSBLINKSCOOP;
+                    player.lapsBlinkSpeed = newPlayer.TIMELAPSBLINKSCOOPSPEED;
 
                     audioBlip.PlayScheduled(0.0f);
                 }
@@ -1970,7 +1970,7 @@ public class Human2 : MonoBehaviour
         {
             // Layer 20 is the hook. Animals are grabbed and hang 7 units below it. Pickable humans
             // and zombies on the ground are killed by it instead.
-            newPlayer P = tPlayer.gameObject.GetComponent<newPlayer>();
+            newPlayer player = tPlayer.gameObject.GetComponent<newPlayer>();
 
             if (bPickable && bAnimal )
             {
@@ -1987,10 +1987,10 @@ public class Human2 : MonoBehaviour
                     = (int)engine.SCORE_ANIMAL;
                 vfb.SetParent(null, false);
 
-                P.lapsNext = 1.0f;
+                player.lapsNext = 1.0f;
                 newPlayer._bScooping = true;
-                P.lapsBlink = newPlayer.TIMELAPSBLINKSCOOP;
-                P.lapsBlinkSpeed = newPlayer.TIMELAPSBLINKSCOOPSPEED;
+                player.lapsBlink = newPlayer.TIMELAPSBLINKSCOOP;
+                player.lapsBlinkSpeed = newPlayer.TIMELAPSBLINKSCOOPSPEED;
 
                 gameObject.transform.SetParent(coll.gameObject.transform, true);
 
