@@ -967,9 +967,9 @@ public class Human2 : MonoBehaviour
         fLastTimeFlip -= Time.deltaTime;
 
         // Maps world x to a fluid grid column: the fraction of the way across the limit box times
-        // NX, rounded up, plus 2. For example, with NX 64 and a position halfway across, 32 + 2 =
-        // 34.
-        ifl = Mathf.CeilToInt((float)fluid.GridWidth * (gameObject.transform.position.x 
+        // GridWidth, rounded up, plus 2. For example, with GridWidth 64 and a position halfway
+        // across, 32 + 2 = 34.
+        ifl = Mathf.CeilToInt(fluid.GridWidth * (gameObject.transform.position.x 
             - tLimitDownLeft.position.x)
             / ((tLimitUpRight.position.x - tLimitDownLeft.position.x))) + 2;
         // Nudges the column by up to two cells toward the middle: one in the inner quarters, two in
@@ -992,19 +992,19 @@ public class Human2 : MonoBehaviour
         }
 
         // Same mapping for the row, with an offset of +4 instead of +2.
-        jfl = Mathf.CeilToInt((float)fluid.GridHeight * (gameObject.transform.position.y 
+        jfl = Mathf.CeilToInt(fluid.GridHeight * (gameObject.transform.position.y 
             - tLimitDownLeft.position.y)
             / ((tLimitUpRight.position.y - tLimitDownLeft.position.y))) + 4;
 
         witnessClra = 0.0f;
 
-        // Reads density only inside NX x NY. The row stride is NX + 2, which matches a grid stored
-        // with one border cell on each side.
+        // Reads density only inside GridWidth x GridHeight. The row stride is GridWidth + 2, which
+        // matches a grid stored with one border cell on each side.
         if( ifl >= 0 && ifl < fluid.GridWidth 
             && jfl >= 0 && jfl < fluid.GridHeight )
         {
-            int n = (ifl) + (fluid.GridWidth + 2) * (jfl);
-            witnessClra = fluid._dens[n];
+            int idCell = (ifl) + (fluid.GridWidth + 2) * (jfl);
+            witnessClra = fluid._dens[idCell];
         }
         else
         {
