@@ -29,7 +29,7 @@ public class tuto : MonoBehaviour
     {
         StartCoroutine("tutorial");
         // Restart the arrow blink phase each time the tutorial is enabled.
-        lapsFlickArrow =lapsFlickArrow = 1;
+        lapsFlickArrow = 1;
     }
 
     // Update is called once per frame
