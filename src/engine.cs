@@ -1491,7 +1491,7 @@ public class engine : MonoBehaviour
 				break;
 			}
 			// After the 6-second wait from EndOfLevel, the totals are saved once and the state
-			// moves to None so this runs no again.
+			// moves to None so this does not run again.
 			PlayerPrefs.SetInt("TOTAL_HUMAN" + currentLevel, Human2._nbHuman2CatchUp);
 			PlayerPrefs.SetInt("TOTAL_ANIMAL" + currentLevel, Human2._nbAnimal2CatchUp);
 			PlayerPrefs.SetInt("TOTAL_ZSPROTCH" + currentLevel, Human2._nbHuman2ZSprotch);
