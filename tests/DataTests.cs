@@ -1,4 +1,4 @@
-// The game's data (issue 3): every profile file loads through the game's loaders, and every map the
+// The game's data: every profile file loads through the game's loaders, and every map the
 // profiles name loads with its pixels where they are drawn, row 0 at the bottom.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The debrief's jobs (issue 11), played through the example's scenes, then the rules they rest on.
+// The debrief's jobs, played through the example's scenes, then the rules they rest on.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// The game scene's jobs (issue 8): level start, flight, landing and crash, exhaust fluid, camera; played
+// The game scene's jobs: level start, flight, landing and crash, exhaust fluid, camera; played
 // through the example's scenes, then the rules they rest on.
 using System.Linq;
 using UnityEngine;

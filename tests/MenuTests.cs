@@ -4,7 +4,7 @@ using UnityEngine;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 6: splash screen and main menu, played through the example's commands.
+// Splash screen and main menu, played through the example's commands.
 public class MenuTests
 {
 	static int Count(string text, string part) => text.Split(part).Length - 1;

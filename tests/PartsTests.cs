@@ -1,4 +1,4 @@
-// The remaining parts (issue 12): frame rate, screen fitting, picture loops, loader and typed dialog,
+// The remaining parts: frame rate, screen fitting, picture loops, loader and typed dialog,
 // pixelation, profile saving; played through the example's scenes.
 using System;
 using System.Collections.Generic;

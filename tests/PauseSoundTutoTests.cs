@@ -1,4 +1,4 @@
-// Issue 10: the pause panel, leaving or restarting, sound and music settings, the tutorial; played through
+// The pause panel, leaving or restarting, sound and music settings, the tutorial; played through
 // the example's scenes, then the rules they rest on.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Issue 9: people, zombies, animals, coins, hooks, rocks, the clock and the end of a level; played on the
+// People, zombies, animals, coins, hooks, rocks, the clock and the end of a level; played on the
 // third level (its map holds every kind) through the example's scenes, then the rules they rest on.
 using System;
 using System.Linq;

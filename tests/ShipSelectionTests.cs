@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 7: the pilot and ship selection (EngineDialogShipChoice2), opened from the menu's level list.
+// The pilot and ship selection (EngineDialogShipChoice2), opened from the menu's level list.
 public class ShipSelectionTests
 {
 	static string Open(string level, params string[] args)
